@@ -1,0 +1,21 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Coroutine util
+/// Fix Invoke system
+/// </summary>
+public static class CoroutineUtil
+{
+    /// <summary>
+    /// Uses unscaled real time, so the wait still ends while Time.timeScale is zero.
+    /// </summary>
+    public static IEnumerator WaitForRealSeconds(float time)
+    {
+        float start = Time.realtimeSinceStartup;
+        while (Time.realtimeSinceStartup < start + time)
+        {
+            yield return null;
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Tube that swaps its root collider for two edge colliders while active.
+/// </summary>
+public class TubeObject : BaseObject
+{
+    public Collider2D edge1;
+    public Collider2D edge2;
+
+    #region Base
+
+    public override void Activate()
+    {
+        GetComponent<Collider2D>().enabled = false;
+
+        edge1.enabled = true;
+        edge2.enabled = true;
+
+        base.Activate();
+    }
+
+    public override void Deactivate()
+    {
+        // The edges are left enabled here, so only the root collider changes on deactivate.
+        GetComponent<Collider2D>().enabled = true;
+
+        base.Deactivate();
+    }
+
+    #endregion
+}

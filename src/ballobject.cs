@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class BallObject : BaseObject
+{
+	public float VolumeKoef = 6f;
+
+	private void OnCollisionEnter2D(Collision2D col)
+	{
+		if ((bool)(Object)base.ObjectSoundAudioSource)
+		{
+			// Harder hits play louder: relative speed 3 with the factor of 6 gives volume 0.5,
+			// clamped by Unity at 1.
+			base.ObjectSoundAudioSource.volume = col.relativeVelocity.magnitude / VolumeKoef;
+			base.ObjectSoundAudioSource.Play();
+		}
+	}
+}
