@@ -99,7 +99,7 @@ public class DialogController : MonoBehaviour
             ShowCommonMessage("DontHaveLives", "BUY", ItemIcon.LifeIcon, ()=> 
 		        {
                     var d = ServiceLocator.Get<IDialogService>().Open<StoreDialog>(false, ()=> { GameManager.Instance.PauseGame(false); });
-                    d.SetCategory((int) ShopItemCategory.Life);
+                    d.SetCategory((int) ShopItemCategory.Lives);
 		        });
 		}
 	}
@@ -128,7 +128,7 @@ public class DialogController : MonoBehaviour
 
 	public void ShowStoreLifeCategory()
 	{
-		ShowStore((int) ShopItemCategory.Life);
+		ShowStore((int) ShopItemCategory.Lives);
 	}
 
     public void ShowStoreHintsCategory()

@@ -434,7 +434,7 @@ public class GameManager : MonoBehaviour
             {
                 Dialogs.ShowMissionSucceedDialog(stars, (int)score, ScenesManager.CurrentLevel);
             }
-            _lifeService.AddEnergy();
+            _lifeService.AddEnergy(1);
 
             //save result
             int levelNumber = ScenesManager.CurrentLevel;
@@ -534,7 +534,7 @@ public class GameManager : MonoBehaviour
                     Instance.PauseGame(false);
                     UpdateHintsCount();
                 });
-                storeDialog.SetCategory(ItemCategory.Tips);
+                storeDialog.SetCategory((int)ShopItemCategory.Hints);
             }, () =>
             {
                 Instance.PauseGame(false);
