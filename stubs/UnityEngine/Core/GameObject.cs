@@ -63,6 +63,10 @@ namespace UnityEngine
         {
             var component = (Component)Activator.CreateInstance(componentType, true);
             component._gameObject = this;
+            if (component is MonoBehaviour)
+            {
+                InitSerializedFields(component);
+            }
             if (component is Transform newTransform)
             {
                 Transform old = transform;
@@ -77,6 +81,36 @@ namespace UnityEngine
             }
             _components.Add(component);
             return component;
+        }
+
+        // As Unity's serializer does: serialized lists, arrays, strings and [Serializable] classes
+        // of a script are never null.
+        private static void InitSerializedFields(Component component)
+        {
+            for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    Type fieldType = field.FieldType;
+                    if ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || field.IsNotSerialized || field.GetValue(component) != null)
+                    {
+                        continue;
+                    }
+                    if (fieldType == typeof(string))
+                    {
+                        field.SetValue(component, "");
+                    }
+                    else if (fieldType.IsArray)
+                    {
+                        field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+                    }
+                    else if ((fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+                        || (fieldType.IsClass && fieldType.IsSerializable && !typeof(Object).IsAssignableFrom(fieldType) && !typeof(Delegate).IsAssignableFrom(fieldType) && fieldType.GetConstructor(Type.EmptyTypes) != null))
+                    {
+                        field.SetValue(component, Activator.CreateInstance(fieldType));
+                    }
+                }
+            }
         }
 
         public T GetComponent<T>() => GetComponents<T>().FirstOrDefault();

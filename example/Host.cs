@@ -1,0 +1,372 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using GameAnalyticsSDK;
+using UnityEngine;
+
+/// <summary>
+/// The host program: does the engine's part (scenes, prefabs, frames, input, contacts) and prints
+/// what the screen shows after each typed line.
+/// </summary>
+public static class Host
+{
+    private static readonly Dictionary<string, Action> _clicks = new Dictionary<string, Action>();
+    private static int _eventsShown;
+
+    public static Camera GameCamera
+    {
+        get { return GameObject.Find("GameCamera").GetComponent<Camera>(); }
+    }
+
+    /// <summary>
+    /// Points the engine at the game's data (src/) and the player's folder, and builds the prefabs.
+    /// </summary>
+    public static void Setup(string dataPath, string persistentPath)
+    {
+        Application.dataPath = dataPath;
+        Application.persistentDataPath = persistentPath;
+        Directory.CreateDirectory(persistentPath);
+        EngineHost.RegisterScene("MainScene", Scenes.BuildMainScene);
+        EngineHost.RegisterScene("GameScene", Scenes.BuildGameScene);
+        Prefabs.Build();
+    }
+
+    /// <summary>
+    /// Binds a scene button: "click NAME" runs it while the object is active.
+    /// </summary>
+    public static void Bind(string name, Action action)
+    {
+        _clicks[name] = action;
+    }
+
+    public static void ClearBindings()
+    {
+        _clicks.Clear();
+    }
+
+    public static void Run(float seconds)
+    {
+        EngineHost.RunFor(seconds);
+    }
+
+    /// <summary>
+    /// Runs one typed line and then frames; returns false on "quit".
+    /// </summary>
+    public static bool Execute(string line)
+    {
+        var parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0)
+        {
+            return true;
+        }
+        switch (parts[0])
+        {
+            case "quit":
+                return false;
+            case "click":
+                Click(parts[1]);
+                break;
+            case "press":
+                Find(parts[1]).SendMessage("OnPress", true);
+                break;
+            case "release":
+                Find(parts[1]).SendMessage("OnPress", false);
+                break;
+            case "drag":
+                Drag(Find(parts[1]), new Vector3(Num(parts[2]), Num(parts[3]), 0f));
+                break;
+            case "key":
+                EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]));
+                break;
+            case "contact":
+                Contact(Find(parts[1]), Find(parts[2]), false);
+                break;
+            case "trigger":
+                Contact(Find(parts[1]), Find(parts[2]), true);
+                break;
+            case "wait":
+                Run(Num(parts[1]));
+                return true;
+            default:
+                throw new ArgumentException("unknown command: " + parts[0]);
+        }
+        Run(0.5f);
+        return true;
+    }
+
+    private static float Num(string text)
+    {
+        return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// An object by ObjectID or name; active ones first.
+    /// </summary>
+    public static GameObject Find(string name)
+    {
+        var baseObject = UnityEngine.Object.FindObjectsOfType<BaseObject>().FirstOrDefault(o => o.ObjectID == name);
+        if (baseObject != null)
+        {
+            return baseObject.gameObject;
+        }
+        var found = GameObject.Find(name);
+        if (found == null)
+        {
+            throw new ArgumentException("nothing named " + name);
+        }
+        return found;
+    }
+
+    public static void Click(string name)
+    {
+        var target = GameObject.Find(name);
+        if (target == null)
+        {
+            throw new ArgumentException("no active button " + name);
+        }
+        var button = target.GetComponent<HostButton>();
+        if (button != null)
+        {
+            button.Click();
+            return;
+        }
+        _clicks[name]();
+    }
+
+    /// <summary>
+    /// A collision (or trigger overlap) reported to both objects, as the physics engine would.
+    /// </summary>
+    public static void Contact(GameObject a, GameObject b, bool trigger)
+    {
+        var colliderA = a.GetComponent<Collider2D>();
+        var colliderB = b.GetComponent<Collider2D>();
+        if (trigger)
+        {
+            a.SendMessage("OnTriggerEnter2D", colliderB);
+            b.SendMessage("OnTriggerEnter2D", colliderA);
+            return;
+        }
+        a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = colliderB, relativeVelocity = new Vector2(3f, 0f) });
+        b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = colliderA, relativeVelocity = new Vector2(-3f, 0f) });
+    }
+
+    /// <summary>
+    /// Press, move the pointer over frames to the world point, release on what lies there.
+    /// </summary>
+    public static void Drag(GameObject item, Vector3 to)
+    {
+        var camera = GameCamera;
+        var screenTo = camera.WorldToScreenPoint(to);
+        var dragItem = item.GetComponent<UIDragDropItem>();
+        if (dragItem != null)
+        {
+            var from = item.transform.position;
+            dragItem.HostPress();
+            for (int i = 1; i <= 10; i++)
+            {
+                var next = Vector3.Lerp(from, to, i / 10f);
+                Input.mousePosition = camera.WorldToScreenPoint(next);
+                dragItem.HostDrag(next - item.transform.position);
+                EngineHost.RunFrame();
+            }
+            UICamera.hoveredObject = WhatLiesAt(to, item);
+            dragItem.HostRelease();
+            UICamera.hoveredObject = null;
+            return;
+        }
+        Input.mousePosition = camera.WorldToScreenPoint(item.transform.position);
+        item.SendMessage("OnPress", true);
+        if (item.GetComponent<FeedbackConnectControl>() != null)
+        {
+            Input.mousePosition = screenTo;
+            item.transform.position = to;
+            EngineHost.RunFor(0.2f);
+            UICamera.hoveredObject = WhatLiesAt(to, item);
+            item.SendMessage("OnPress", false);
+            UICamera.hoveredObject = null;
+            return;
+        }
+        EngineHost.RunFor(0.35f);
+        Input.mousePosition = screenTo;
+        EngineHost.RunFor(1f);
+        item.SendMessage("OnPress", false);
+    }
+
+    /// <summary>
+    /// A placed object whose collider holds the point, else the drop surface there, else nothing.
+    /// </summary>
+    public static GameObject WhatLiesAt(Vector3 point, GameObject except)
+    {
+        point.z = 0f;
+        var hit = UnityEngine.Object.FindObjectsOfType<BaseObject>()
+            .Where(o => o.gameObject != except && o.GetComponent<Collider2D>() != null)
+            .FirstOrDefault(o => Contains(o.GetComponent<Collider2D>().bounds, point));
+        if (hit != null)
+        {
+            return hit.gameObject;
+        }
+        var surface = UnityEngine.Object.FindObjectsOfType<DragDropSurface>()
+            .FirstOrDefault(s => Contains(s.GetComponent<Collider2D>().bounds, point));
+        return surface != null ? surface.gameObject : null;
+    }
+
+    private static bool Contains(Bounds bounds, Vector3 point)
+    {
+        return point.x >= bounds.min.x && point.x <= bounds.max.x && point.y >= bounds.min.y && point.y <= bounds.max.y;
+    }
+
+    /// <summary>
+    /// What the screen shows: dialogs with texts and buttons, counters, toolbox, field, controls,
+    /// logged events.
+    /// </summary>
+    public static string Dump()
+    {
+        var text = new StringBuilder();
+        text.AppendLine("== " + EngineHost.ActiveScene + (EngineHost.ActiveScene == "GameScene" ? " level " + ScenesManager.CurrentLevel : ""));
+        foreach (var dialog in UnityEngine.Object.FindObjectsOfType<BaseDialog>())
+        {
+            text.AppendLine("dialog " + dialog.GetType().Name + ": " + Texts(dialog.gameObject) + " buttons [" + Buttons(dialog.gameObject) + "]");
+        }
+        var gameManager = GameManager.Instance;
+        if (EngineHost.ActiveScene == "GameScene" && gameManager != null)
+        {
+            text.AppendLine("timer " + gameManager.TimerLabel.text + "  hints " + Label("HintsCount") + "  gems " + ServiceLocator.Get<IGameInfoServices>().Gems
+                + "  energy " + ServiceLocator.Get<ILifeService>().GetCurrentEnergy() + (GameManager.IsGameStarted ? "  playing" : "") + (gameManager.IsPause ? "  paused" : ""));
+            var toolbox = gameManager.ScrollViewGrid.GetComponentsInChildren<ToolBoxItemContainer>()
+                .Select(c => c.ToolBoxItem.ItemPerfab.name + " x" + c.GetComponentsInChildren<ToolBoxItem>().Length);
+            text.AppendLine("toolbox: " + string.Join(", ", toolbox));
+            foreach (Transform child in GameObject.Find("GameZone").transform)
+            {
+                var baseObject = child.GetComponent<BaseObject>();
+                if (baseObject == null)
+                {
+                    continue;
+                }
+                text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "  {0} {1} ({2:0.##}, {3:0.##}) rot {4:0} {5}{6}{7}",
+                    baseObject.ObjectID, baseObject.GetType().Name, child.position.x, child.position.y, child.eulerAngles.z,
+                    child.gameObject.activeSelf ? "active" : "hidden", baseObject.IsMechanicActivated ? " activated" : "", baseObject.ForbiddenPosition ? " FORBIDDEN" : ""));
+            }
+            var controls = GameObject.Find("FeedbackControl").transform.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.name);
+            text.AppendLine("controls: " + string.Join(" ", controls));
+        }
+        else if (EngineHost.ActiveScene == "MainScene")
+        {
+            text.AppendLine("menu: " + Texts(GameObject.Find("Menu")) + " buttons [" + Buttons(GameObject.Find("Menu")) + "]");
+        }
+        var events = GameAnalytics.Events.Skip(_eventsShown).ToList();
+        _eventsShown = GameAnalytics.Events.Count;
+        if (events.Count > 0)
+        {
+            text.AppendLine("events: " + string.Join(", ", events));
+        }
+        return text.ToString();
+    }
+
+    private static string Label(string name)
+    {
+        var label = GameObject.Find(name);
+        return label != null ? label.GetComponent<UILabel>().text : "";
+    }
+
+    private static string Texts(GameObject root)
+    {
+        var texts = root.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.name + "=\"" + t.text + "\"")
+            .Concat(root.GetComponentsInChildren<UILabel>().Select(t => t.name + "=\"" + t.text + "\""));
+        return string.Join(" ", texts);
+    }
+
+    private static string Buttons(GameObject root)
+    {
+        return string.Join(" ", root.GetComponentsInChildren<HostButton>().Select(b => b.name));
+    }
+
+    public static void Main(string[] args)
+    {
+        var root = FindRoot();
+        var scene = args.Length > 0 ? args[0] : "MainScene";
+        var data = Path.Combine(Directory.GetCurrentDirectory(), "data");
+        for (int i = 1; i < args.Length; i++)
+        {
+            if (args[i] == "--editor")
+            {
+                GameManager.IsEditorMode = true;
+            }
+            else if (args[i] == "--data")
+            {
+                data = args[++i];
+            }
+            else if (args[i] == "--server")
+            {
+                Server = args[++i];
+            }
+            else
+            {
+                ScenesManager.CurrentLevel = int.Parse(args[i]);
+                ScenesManager.CurrentLevelVersion = -1;
+            }
+        }
+        Setup(Path.Combine(root, "src"), Path.GetFullPath(data));
+        EngineHost.LoadScene(scene);
+        if (Server != null)
+        {
+            ServiceLocator.Get<ISettingsService>().Set("PlatformServerUrl", Server);
+        }
+        Run(0.5f);
+        Console.Write(Dump());
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Console.WriteLine("> " + line);
+            try
+            {
+                if (!Execute(line))
+                {
+                    break;
+                }
+            }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine("! " + e.Message);
+            }
+            Console.Write(Dump());
+            if (EngineHost.QuitRequested)
+            {
+                break;
+            }
+        }
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// The level server's address for editor mode; the start sets it in the settings.
+    /// </summary>
+    public static string Server { get; set; }
+
+    private static string FindRoot()
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+        {
+            dir = dir.Parent;
+        }
+        return dir != null ? dir.FullName : Directory.GetCurrentDirectory();
+    }
+}
+
+/// <summary>
+/// A button as the scene binds it: a click calls the named method of its target.
+/// </summary>
+public class HostButton : MonoBehaviour
+{
+    public MonoBehaviour Target;
+    public string Method;
+
+    public void Click()
+    {
+        Target.GetType().GetMethod(Method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null)
+            .Invoke(Target, null);
+    }
+}

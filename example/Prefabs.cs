@@ -1,0 +1,286 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+
+/// <summary>
+/// The game's prefabs as the host builds them: one for each object kind with its children, the
+/// toolbox item and container, the chain link, the player row and every dialog. Sprites are
+/// blank placeholders.
+/// </summary>
+public static class Prefabs
+{
+    public static readonly List<LevelObject> LevelObjects = new List<LevelObject>();
+    public static GameObject ToolboxContainer;
+    public static GameObject PlayerRow;
+    public static GameObject Chain;
+    public static AudioMixerGroup SoundGroup;
+    public static AudioMixerGroup MusicGroup;
+
+    public static void Build()
+    {
+        LevelObjects.Clear();
+        var mixer = new AudioMixer();
+        SoundGroup = new AudioMixerGroup { name = "Sound", audioMixer = mixer };
+        MusicGroup = new AudioMixerGroup { name = "Music", audioMixer = mixer };
+
+        Chain = EngineHost.CreatePrefab("Chain");
+        Chain.AddComponent<SpriteRenderer>();
+        Chain.AddComponent<Rigidbody2D>();
+        Chain.AddComponent<CircleCollider2D>().radius = 0.1f;
+        Chain.AddComponent<HingeJoint2D>();
+        Chain.AddComponent<Breakable>();
+
+        AddKind<BallObject>("Ball", false, false, false, (go, o) => Circle(go, 0.5f));
+        AddKind<FlaskObject>("Flask", true, false, false, Flask);
+        AddKind<FlaskObject>("BonusFlask", false, false, true, Flask);
+        AddKind<FlaskObject>("FileFlask", false, true, false, Flask);
+        AddKind<TrampolineObject>("Trampoline", false, false, false, (go, o) =>
+        {
+            Set(o, "_trampPart", Child(go, "TrampPart", true).GetComponent<Rigidbody2D>());
+            Set(o, "_tampCollider", Child(go, "TrampCollider", false));
+        });
+        AddKind<MagnetObject>("Magnet", false, false, false, (go, o) =>
+        {
+            go.AddComponent<PolygonCollider2D>();
+            o.MagneticParticles = Child(go, "MagneticParticles", false);
+        });
+        AddKind<TubeObject>("Tube", false, false, false, (go, o) =>
+        {
+            o.edge1 = Child(go, "Edge1", false).GetComponent<Collider2D>();
+            o.edge2 = Child(go, "Edge2", false).GetComponent<Collider2D>();
+        });
+        AddKind<ChuteObject>("Chute", false, false, false, (go, o) => go.AddComponent<BoxCollider2D>().enabled = false);
+        AddKind<ScalesObject>("Scales", false, false, false, (go, o) =>
+        {
+            o.ScalesLeg = Child(go, "ScalesLeg", false);
+            o.ScalesArm = Child(go, "ScalesArm", true);
+            o.LeftScalepan = Child(go, "LeftScalepan", false);
+            o.RightScalepan = Child(go, "RightScalepan", false);
+        });
+
+        var containerRoot = EngineHost.CreatePrefab("ToolboxContainer");
+        var items = Child(containerRoot, "Items", false);
+        UnityEngine.Object.Destroy(items.GetComponent<Collider2D>());
+        Set(items.AddComponent<ToolBoxItemContainer>(), "_countLabel", Label(items, "Count"));
+        ToolboxContainer = containerRoot;
+
+        PlayerRow = EngineHost.CreatePrefab("PlayerRow");
+        var row = PlayerRow.AddComponent<PlayerItem>();
+        Set(row, "_position", Label(PlayerRow, "Position"));
+        Set(row, "_name", Label(PlayerRow, "Name"));
+        Set(row, "_score", Label(PlayerRow, "Score"));
+
+        BuildDialogs();
+    }
+
+    private static void AddKind<T>(string name, bool isGoal, bool isFile, bool isBonus, Action<GameObject, T> extra) where T : BaseObject
+    {
+        var go = EngineHost.CreatePrefab(name);
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var baseObject = go.AddComponent<T>();
+        baseObject.IsDraggable = true;
+        baseObject.IsRotatable = true;
+        baseObject.IsTurnable = true;
+        baseObject.ObjectSound = new AudioClip { name = name + "Sound" };
+        baseObject.ObjectSoundMixerGroup = SoundGroup;
+        extra(go, baseObject);
+
+        var toolbox = EngineHost.CreatePrefab(name + "Toolbox");
+        toolbox.AddComponent<UI2DSprite>();
+        toolbox.AddComponent<BoxCollider2D>();
+        toolbox.AddComponent<ToolBoxItem>().prefab = go;
+
+        LevelObjects.Add(new LevelObject { Key = name, ObjectPrefab = go, ToolboxPrefab = toolbox, IsGoal = isGoal, IsFile = isFile, IsBonus = isBonus });
+    }
+
+    private static void Circle(GameObject go, float radius)
+    {
+        UnityEngine.Object.Destroy(go.GetComponent<BoxCollider2D>());
+        go.AddComponent<CircleCollider2D>().radius = radius;
+    }
+
+    private static void Flask(GameObject go, FlaskObject flask)
+    {
+        flask.Parts = new[] { Child(go, "Part1", true).GetComponent<Rigidbody2D>(), Child(go, "Part2", true).GetComponent<Rigidbody2D>() };
+        flask.Crystal = Child(go, "Crystal", false);
+        flask.Crystal.AddComponent<Animation>();
+        flask.IsDraggable = false;
+    }
+
+    /// <summary>
+    /// A child with a blank sprite and a collider, and a body when asked.
+    /// </summary>
+    public static GameObject Child(GameObject parent, string name, bool body)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        child.AddComponent<SpriteRenderer>();
+        child.AddComponent<BoxCollider2D>();
+        if (body)
+        {
+            child.AddComponent<Rigidbody2D>();
+        }
+        return child;
+    }
+
+    public static GameObject Widget(GameObject parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    public static Text Text(GameObject parent, string name)
+    {
+        return Widget(parent, name).AddComponent<Text>();
+    }
+
+    public static UILabel Label(GameObject parent, string name)
+    {
+        return Widget(parent, name).AddComponent<UILabel>();
+    }
+
+    public static GameObject Button(GameObject parent, string name, MonoBehaviour target, string method)
+    {
+        var button = Widget(parent, name);
+        var hostButton = button.AddComponent<HostButton>();
+        hostButton.Target = target;
+        hostButton.Method = method;
+        return button;
+    }
+
+    public static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        FieldInfo info = null;
+        while (info == null && type != null)
+        {
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            type = type.BaseType;
+        }
+        info.SetValue(target, value);
+    }
+
+    private static T Dialog<T>(string name) where T : BaseDialog
+    {
+        var go = EngineHost.CreatePrefab(name);
+        var dialog = go.AddComponent<T>();
+        EngineHost.RegisterAsset("Dialogs/" + name, go);
+        return dialog;
+    }
+
+    private static void BuildDialogs()
+    {
+        var info = Dialog<MissionInfoDialog>("MissionInfoDialog");
+        Set(info, "_message", Text(info.gameObject, "Message"));
+        Set(info, "_buttonOk", Button(info.gameObject, "ButtonOk", info, "ContinuePressed"));
+        Set(info, "_buttonContinue", Button(info.gameObject, "ButtonContinue", info, "ContinuePressed"));
+        Set(info, "_buttonOptions", Button(info.gameObject, "ButtonOptions", info, "OptionsPressed"));
+        Set(info, "_buttonSelectLevel", Button(info.gameObject, "ButtonSelectLevel", info, "SelectLevelPressed"));
+
+        var failed = Dialog<MissionFailedDialog>("MissionFailedDialog");
+        Set(failed, "_message", Text(failed.gameObject, "Message"));
+        Set(failed, "_lifeCount", Text(failed.gameObject, "Lives"));
+        Button(failed.gameObject, "ButtonTryAgain", failed, "TryAgainPressed");
+        Button(failed.gameObject, "ButtonSelectLevel", failed, "SelectLevelPressed");
+
+        var succeed = Dialog<MissionSucceedDialog>("MissionSucceedDialog");
+        var stars = new GameObject[3];
+        for (int i = 0; i < stars.Length; i++)
+        {
+            stars[i] = Widget(succeed.gameObject, "Star" + (i + 1));
+            stars[i].AddComponent<Text>().text = "*";
+            stars[i].SetActive(false);
+        }
+        Set(succeed, "_starts", stars);
+        Set(succeed, "_score", Text(succeed.gameObject, "Score"));
+        Set(succeed, "_shareText", Text(succeed.gameObject, "ShareText"));
+        Button(succeed.gameObject, "ButtonMenu", succeed, "MenuPressed");
+        Button(succeed.gameObject, "ButtonShare", succeed, "SharePressed");
+        Button(succeed.gameObject, "ButtonNextLevel", succeed, "NextLevelPressed");
+
+        var options = Dialog<OptionsDialog>("OptionsDialog");
+        Set(options, "_soundGroup", SoundGroup);
+        Set(options, "_musicGroup", MusicGroup);
+        options._soundSlider = Widget(options.gameObject, "SoundSlider").AddComponent<Slider>();
+        options._musicSlider = Widget(options.gameObject, "MusicSlider").AddComponent<Slider>();
+        Button(options.gameObject, "ButtonClose", options, "CloseAction");
+
+        var store = Dialog<StoreDialog>("StoreDialog");
+        Set(store, "_gemsCounts", Text(store.gameObject, "Gems"));
+        var tabs = new ImageHighlightScript[Enum.GetValues(typeof(ShopItemCategory)).Length];
+        for (int i = 0; i < tabs.Length; i++)
+        {
+            tabs[i] = Widget(store.gameObject, "Tab" + (ShopItemCategory)i).AddComponent<ImageHighlightScript>();
+        }
+        Set(store, "_tabs", tabs);
+        var containers = new StoreContainer[6];
+        for (int i = 0; i < containers.Length; i++)
+        {
+            containers[i] = StoreItem(store.gameObject, "Item" + (i + 1));
+        }
+        Set(store, "_containers", containers);
+        Button(store.gameObject, "ButtonClose", store, "CloseAction");
+
+        var common = Dialog<CommonDialog>("CommonDialog");
+        Set(common, "_message", Text(common.gameObject, "Message"));
+        Set(common, "_action", Text(Button(common.gameObject, "ButtonAction", common, "ActionPressed"), "Action"));
+        Button(common.gameObject, "ButtonClose", common, "ClosePressed");
+        Set(common, "_icons", Icons(common.gameObject));
+    }
+
+    private static GameObject[] Icons(GameObject parent)
+    {
+        var icons = new GameObject[Enum.GetValues(typeof(ItemIcon)).Length];
+        for (int i = 0; i < icons.Length; i++)
+        {
+            icons[i] = Widget(parent, ((ItemIcon)i).ToString());
+        }
+        return icons;
+    }
+
+    private static StoreContainer StoreItem(GameObject parent, string name)
+    {
+        var item = Widget(parent, name).AddComponent<StoreContainer>();
+        Set(item, "_title", Text(item.gameObject, "Title"));
+        Set(item, "_description", Text(item.gameObject, "Description"));
+        Set(item, "_count", Text(item.gameObject, "Count"));
+        Set(item, "_price", Text(item.gameObject, "Price"));
+        Set(item, "_icons", Icons(item.gameObject));
+        Button(item.gameObject, "Buy" + name, item, "BuyPressed");
+        return item;
+    }
+
+    /// <summary>
+    /// The controls around the selected piece: turn, rotate, delete, move and connect.
+    /// </summary>
+    public static void FeedbackParts(FeedbackControl control, GameObject gameZone)
+    {
+        var go = control.gameObject;
+        control.ControlTurn = Button(go, "ControlTurn", control, "TurnPressed");
+        control.ControlRotate = Button(go, "ControlRotate", control, "RotatePressed");
+        control.ControlDelete = Button(go, "ControlDelete", control, "DeletePressed");
+        control.ControlMove = Widget(go, "ControlMove");
+        control.ControlMove.AddComponent<DragControl>();
+        control.ControlConnect = Widget(go, "ControlConnect");
+        control.ControlConnect.AddComponent<UI2DSprite>();
+        control.ControlConnect.AddComponent<CircleCollider2D>();
+        control.ControlConnect.AddComponent<UIButton>();
+        var connect = control.ControlConnect.AddComponent<FeedbackConnectControl>();
+        connect.ConnectableTempObject = Widget(gameZone, "ConnectedTemp");
+        connect.ConnectableTempObject.AddComponent<Rigidbody2D>();
+        connect.ConnectableTempObject.AddComponent<CircleCollider2D>().radius = 0.2f;
+        connect.ConnectableTempObject.SetActive(false);
+        var bounds = new GameObject("ScreenBounds");
+        bounds.transform.SetParent(go.transform.parent, false);
+        var box = bounds.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(18f, 10f);
+        box.enabled = false;
+        control.ScreenBounds = box;
+    }
+}

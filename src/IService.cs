@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the service interfaces that ServiceLocator registers and resolves.
+/// </summary>
+public interface IService
+{
+}
