@@ -172,7 +172,7 @@ public static class Host
                 dragItem.HostDrag(next - item.transform.position);
                 EngineHost.RunFrame();
             }
-            UICamera.hoveredObject = WhatLiesAt(to, item);
+            UICamera.hoveredObject = WhatLiesAt(to, null);
             dragItem.HostRelease();
             UICamera.hoveredObject = null;
             return;
@@ -196,13 +196,14 @@ public static class Host
     }
 
     /// <summary>
-    /// A placed object whose collider holds the point, else the drop surface there, else nothing.
+    /// With objects to hit (all but one), a placed object whose collider holds the point; else the
+    /// drop surface there, else nothing.
     /// </summary>
     public static GameObject WhatLiesAt(Vector3 point, GameObject except)
     {
         point.z = 0f;
         var hit = UnityEngine.Object.FindObjectsOfType<BaseObject>()
-            .Where(o => o.gameObject != except && o.GetComponent<Collider2D>() != null)
+            .Where(o => except != null && o.gameObject != except && o.GetComponent<Collider2D>() != null)
             .FirstOrDefault(o => Contains(o.GetComponent<Collider2D>().bounds, point));
         if (hit != null)
         {
@@ -348,7 +349,7 @@ public static class Host
     private static string FindRoot()
     {
         var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln")))
+        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.slnx")))
         {
             dir = dir.Parent;
         }

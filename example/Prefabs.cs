@@ -217,6 +217,7 @@ public static class Prefabs
         for (int i = 0; i < tabs.Length; i++)
         {
             tabs[i] = Widget(store.gameObject, "Tab" + (ShopItemCategory)i).AddComponent<ImageHighlightScript>();
+            Set(tabs[i], "_highlight", Widget(tabs[i].gameObject, "Highlight"));
         }
         Set(store, "_tabs", tabs);
         var containers = new StoreContainer[6];

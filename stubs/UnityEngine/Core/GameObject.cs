@@ -92,7 +92,7 @@ namespace UnityEngine
                 foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
                 {
                     Type fieldType = field.FieldType;
-                    if ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || field.IsNotSerialized || field.GetValue(component) != null)
+                    if ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || field.IsDefined(typeof(NonSerializedAttribute), false) || field.GetValue(component) != null)
                     {
                         continue;
                     }
@@ -105,7 +105,7 @@ namespace UnityEngine
                         field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
                     }
                     else if ((fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
-                        || (fieldType.IsClass && fieldType.IsSerializable && !typeof(Object).IsAssignableFrom(fieldType) && !typeof(Delegate).IsAssignableFrom(fieldType) && fieldType.GetConstructor(Type.EmptyTypes) != null))
+                        || (fieldType.IsClass && fieldType.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(fieldType) && !typeof(Delegate).IsAssignableFrom(fieldType) && fieldType.GetConstructor(Type.EmptyTypes) != null))
                     {
                         field.SetValue(component, Activator.CreateInstance(fieldType));
                     }
