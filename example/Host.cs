@@ -255,7 +255,14 @@ public static class Host
         }
         else if (EngineHost.ActiveScene == "MainScene")
         {
-            text.AppendLine("menu: " + Texts(GameObject.Find("Menu")) + " buttons [" + Buttons(GameObject.Find("Menu")) + "]");
+            text.AppendLine("menu buttons [" + Buttons(GameObject.Find("Menu")) + "]");
+            if (GameObject.Find("Missions") != null)
+            {
+                text.AppendLine("missions: " + string.Join(", ", StorageManager.Levels.Items.Take(GameObject.Find("Content").transform.childCount)
+                    .Select(l => l.LevelNumber + " " + l.State + (l.StarsCount > 0 ? " " + l.StarsCount + "*" : ""))));
+            }
+            var rows = UnityEngine.Object.FindObjectsOfType<PlayerItem>().Select(r => Texts(r.gameObject));
+            text.AppendLine("leaderboard: " + (GameObject.Find("FacebookDialog") != null ? Texts(GameObject.Find("FacebookDialog")) + " " + Buttons(GameObject.Find("FacebookDialog")) : string.Join(" | ", rows)));
         }
         var events = GameAnalytics.Events.Skip(_eventsShown).ToList();
         _eventsShown = GameAnalytics.Events.Count;
@@ -275,7 +282,8 @@ public static class Host
     private static string Texts(GameObject root)
     {
         var texts = root.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.name + "=\"" + t.text + "\"")
-            .Concat(root.GetComponentsInChildren<UILabel>().Select(t => t.name + "=\"" + t.text + "\""));
+            .Concat(root.GetComponentsInChildren<UILabel>().Select(t => t.name + "=\"" + t.text + "\""))
+            .Concat(root.GetComponentsInChildren<UIWidget>().Where(w => !(w is UILabel)).Select(w => w.name));
         return string.Join(" ", texts);
     }
 

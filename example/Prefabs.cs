@@ -209,7 +209,7 @@ public static class Prefabs
         Set(options, "_musicGroup", MusicGroup);
         options._soundSlider = Widget(options.gameObject, "SoundSlider").AddComponent<Slider>();
         options._musicSlider = Widget(options.gameObject, "MusicSlider").AddComponent<Slider>();
-        Button(options.gameObject, "ButtonClose", options, "CloseAction");
+        Text(Button(options.gameObject, "ButtonClose", options, "CloseAction"), "CloseLabel").gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>().localizedKey = "OK";
 
         var store = Dialog<StoreDialog>("StoreDialog");
         Set(store, "_gemsCounts", Text(store.gameObject, "Gems"));

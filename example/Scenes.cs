@@ -135,5 +135,26 @@ public static class Scenes
             Host.Bind(item.name, () => ScenesManager.LoadLevel(level));
         }
         missions.SetActive(false);
+
+        var leaderboard = Go("Leaderboard", menu);
+        var topPlayers = leaderboard.AddComponent<TopPlayersView>();
+        topPlayers.PlayerItemPerfab = Prefabs.PlayerRow;
+        topPlayers.FacebookDialog = Go("FacebookDialog", leaderboard);
+        foreach (var panel in new[] { "Init", "Connect", "Connecting", "Fail" })
+        {
+            Go(panel, topPlayers.FacebookDialog).AddComponent<UIWidget>();
+        }
+        Host.Bind("Init", FBManager.Init);
+        Prefabs.Button(GameObject.Find("Connect"), "ButtonConnect", topPlayers, "LoginAndFillScopes");
+        topPlayers.TopPlayersDialog = Go("TopPlayersDialog", leaderboard);
+        var rows = Go("Rows", topPlayers.TopPlayersDialog);
+        rows.AddComponent<UIScrollView>();
+        Go("Grid", rows).AddComponent<UIGrid>().maxPerLine = 1;
+
+        var credits = Go("Credits", menu).AddComponent<Credits>();
+        credits.viewArea = new Rect(0f, 0f, 400f, 300f);
+        var creditsScroll = Go("CreditsScroll", menu).AddComponent<CreditsScroll>();
+        creditsScroll.ScrollView = Go("CreditsView", creditsScroll.gameObject).AddComponent<UIScrollView>();
+        creditsScroll.DelayOnStart = 1f;
     }
 }
