@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.JsonUtility: Unity's serializer rules (public or [SerializeField] instance
 // fields, [Serializable] nested types, List<T> and arrays, enums as numbers, no properties, engine
-// object references left out) over reflection, with its own small JSON reader and writer.
+// object references left out) over reflection; the JSON text is read by the MiniJSON stand-in.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,6 +8,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -38,10 +39,8 @@ namespace UnityEngine
             {
                 return null;
             }
-            int pos = 0;
-            Dictionary<string, object> values = Read(json, ref pos) as Dictionary<string, object>;
-            SkipSpace(json, ref pos);
-            if (values == null || pos != json.Length)
+            Dictionary<string, object> values = Facebook.MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+            if (values == null)
             {
                 throw new ArgumentException("JSON parse error: Invalid value.");
             }
@@ -175,29 +174,7 @@ namespace UnityEngine
 
         private static void WriteString(StringBuilder json, string text)
         {
-            json.Append('"');
-            foreach (char c in text)
-            {
-                switch (c)
-                {
-                    case '"': json.Append("\\\""); break;
-                    case '\\': json.Append("\\\\"); break;
-                    case '\n': json.Append("\\n"); break;
-                    case '\r': json.Append("\\r"); break;
-                    case '\t': json.Append("\\t"); break;
-                    default:
-                        if (c < ' ')
-                        {
-                            json.Append("\\u").Append(((int)c).ToString("x4"));
-                        }
-                        else
-                        {
-                            json.Append(c);
-                        }
-                        break;
-                }
-            }
-            json.Append('"');
+            json.Append(JsonSerializer.Serialize(text));
         }
 
         private static object Fill(object target, Dictionary<string, object> values)
@@ -254,118 +231,6 @@ namespace UnityEngine
                 return result;
             }
             return value is Dictionary<string, object> fields ? Fill(current ?? Create(type), fields) : current;
-        }
-
-        // Objects become Dictionary<string, object>, arrays List<object>, numbers long or double.
-        private static object Read(string json, ref int pos)
-        {
-            SkipSpace(json, ref pos);
-            if (pos >= json.Length)
-            {
-                throw new ArgumentException("JSON parse error: The document is empty.");
-            }
-            char c = json[pos];
-            if (c == '{' || c == '[')
-            {
-                bool isObject = c == '{';
-                Dictionary<string, object> fields = new Dictionary<string, object>();
-                List<object> items = new List<object>();
-                pos++;
-                SkipSpace(json, ref pos);
-                while (pos < json.Length && json[pos] != (isObject ? '}' : ']'))
-                {
-                    if (isObject)
-                    {
-                        string name = Read(json, ref pos) as string;
-                        SkipSpace(json, ref pos);
-                        Expect(json, ref pos, ':');
-                        fields[name ?? ""] = Read(json, ref pos);
-                    }
-                    else
-                    {
-                        items.Add(Read(json, ref pos));
-                    }
-                    SkipSpace(json, ref pos);
-                    if (pos < json.Length && json[pos] == ',')
-                    {
-                        pos++;
-                        SkipSpace(json, ref pos);
-                    }
-                }
-                Expect(json, ref pos, isObject ? '}' : ']');
-                return isObject ? fields : (object)items;
-            }
-            if (c == '"')
-            {
-                return ReadString(json, ref pos);
-            }
-            int start = pos;
-            while (pos < json.Length && "{}[],: \t\r\n\"".IndexOf(json[pos]) < 0)
-            {
-                pos++;
-            }
-            string token = json.Substring(start, pos - start);
-            switch (token)
-            {
-                case "true": return true;
-                case "false": return false;
-                case "null": return null;
-            }
-            if (long.TryParse(token, NumberStyles.Integer, CultureInfo.InvariantCulture, out long integer))
-            {
-                return integer;
-            }
-            if (double.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out double number))
-            {
-                return number;
-            }
-            throw new ArgumentException("JSON parse error: Invalid value.");
-        }
-
-        private static string ReadString(string json, ref int pos)
-        {
-            StringBuilder text = new StringBuilder();
-            pos++;
-            while (pos < json.Length && json[pos] != '"')
-            {
-                char c = json[pos++];
-                if (c == '\\' && pos < json.Length)
-                {
-                    c = json[pos++];
-                    switch (c)
-                    {
-                        case 'b': c = '\b'; break;
-                        case 'f': c = '\f'; break;
-                        case 'n': c = '\n'; break;
-                        case 'r': c = '\r'; break;
-                        case 't': c = '\t'; break;
-                        case 'u':
-                            c = (char)int.Parse(json.Substring(pos, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-                            pos += 4;
-                            break;
-                    }
-                }
-                text.Append(c);
-            }
-            Expect(json, ref pos, '"');
-            return text.ToString();
-        }
-
-        private static void SkipSpace(string json, ref int pos)
-        {
-            while (pos < json.Length && char.IsWhiteSpace(json[pos]))
-            {
-                pos++;
-            }
-        }
-
-        private static void Expect(string json, ref int pos, char c)
-        {
-            if (pos >= json.Length || json[pos] != c)
-            {
-                throw new ArgumentException("JSON parse error: Missing '" + c + "'.");
-            }
-            pos++;
         }
     }
 }
