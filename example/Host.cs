@@ -163,12 +163,15 @@ public static class Host
         var dragItem = item.GetComponent<UIDragDropItem>();
         if (dragItem != null)
         {
+            // The item lives in the UI camera's space: it goes to the UI point over the world point.
+            var uiCamera = GameObject.Find("UICamera").GetComponent<Camera>();
             var from = item.transform.position;
+            var uiTo = uiCamera.ScreenToWorldPoint(screenTo);
             dragItem.HostPress();
             for (int i = 1; i <= 10; i++)
             {
-                var next = Vector3.Lerp(from, to, i / 10f);
-                Input.mousePosition = camera.WorldToScreenPoint(next);
+                var next = Vector3.Lerp(from, uiTo, i / 10f);
+                Input.mousePosition = uiCamera.WorldToScreenPoint(next);
                 dragItem.HostDrag(next - item.transform.position);
                 EngineHost.RunFrame();
             }

@@ -147,14 +147,16 @@ namespace Services
         }
 
         /// <summary>
-        /// Full energy drops the refill timers; otherwise one refill is kept scheduled.
+        /// Full energy drops the refill timers; otherwise one refill is kept scheduled for each
+        /// missing energy, one interval after another, so time away refills them all.
         /// </summary>
         public void ProofEnergy()
         {
+            var missing = MaxEnergyCount - GetCurrentEnergy() - _sceduler.GetTriggers(TimeTriggerType.ENERGY).Count;
             if (EnergyIsFull())
                 _sceduler.RemoveAllTriggersByType(TimeTriggerType.ENERGY);
-            else if (_sceduler.GetTriggers(TimeTriggerType.ENERGY).Count == 0)
-                DelayedAddEnergy(1);
+            else if (missing > 0)
+                DelayedAddEnergy(missing);
         }
 
         private void OnUnlimitedEnergyTimer()

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Advertisements (ad service): every placement is ready and every ad shown
-// finishes at once.
+// finishes at once, unless a test sets TestResult.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -18,6 +18,11 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
+        /// <summary>
+        /// Test-only: the result the next ads are shown with.
+        /// </summary>
+        public static ShowResult TestResult = ShowResult.Finished;
+
         public static bool IsReady(string placementId)
         {
             return true;
@@ -27,7 +32,7 @@ namespace UnityEngine.Advertisements
         {
             if (showOptions != null && showOptions.resultCallback != null)
             {
-                showOptions.resultCallback(ShowResult.Finished);
+                showOptions.resultCallback(TestResult);
             }
         }
     }
