@@ -78,6 +78,9 @@ public static class Host
             case "drag":
                 Drag(Find(parts[1]), new Vector3(Num(parts[2]), Num(parts[3]), 0f));
                 break;
+            case "type":
+                Find(parts[1]).GetComponent<UIInput>().value = parts[2];
+                break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]));
                 break;
@@ -236,6 +239,13 @@ public static class Host
         {
             text.AppendLine("timer " + gameManager.TimerLabel.text + "  hints " + Label("HintsCount") + "  gems " + ServiceLocator.Get<IGameInfoServices>().Gems
                 + "  energy " + ServiceLocator.Get<ILifeService>().GetCurrentEnergy() + (GameManager.IsGameStarted ? "  playing" : "") + (gameManager.IsPause ? "  paused" : ""));
+            if (GameManager.IsEditorMode)
+            {
+                var builder = UnityEngine.Object.FindObjectOfType<LevelBuilder>();
+                var buttons = new[] { gameManager.SaveButton, gameManager.RollbackButton, gameManager.NextButton, GameObject.Find("ButtonUpdateLevels") };
+                text.AppendLine("editor: version " + Private(builder, "_version") + " of " + Private(builder, "_maxVersion") + "  timer input " + gameManager.TimerInput.value
+                    + "  buttons [" + string.Join(" ", buttons.Where(b => b != null && b.activeSelf).Select(b => b.name)) + "]");
+            }
             var toolbox = gameManager.ScrollViewGrid.GetComponentsInChildren<ToolBoxItemContainer>()
                 .Select(c => c.ToolBoxItem.ItemPerfab.name + " x" + c.GetComponentsInChildren<ToolBoxItem>().Length);
             text.AppendLine("toolbox: " + string.Join(", ", toolbox));
@@ -271,6 +281,11 @@ public static class Host
             text.AppendLine("events: " + string.Join(", ", events));
         }
         return text.ToString();
+    }
+
+    private static object Private(object target, string field)
+    {
+        return target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
     }
 
     private static string Label(string name)
@@ -319,10 +334,6 @@ public static class Host
         }
         Setup(Path.Combine(root, "src"), Path.GetFullPath(data));
         EngineHost.LoadScene(scene);
-        if (Server != null)
-        {
-            ServiceLocator.Get<ISettingsService>().Set("PlatformServerUrl", Server);
-        }
         Run(0.5f);
         Console.Write(Dump());
         string line;
@@ -350,7 +361,8 @@ public static class Host
     }
 
     /// <summary>
-    /// The level server's address for editor mode; the start sets it in the settings.
+    /// The level server's address for editor mode; GameScene's builder puts it in the settings
+    /// (through PlayerPrefs: the services come after the build).
     /// </summary>
     public static string Server { get; set; }
 

@@ -100,6 +100,12 @@ public static class Scenes
         if (GameManager.IsEditorMode)
         {
             gameManager.ToolboxItems = Prefabs.LevelObjects.ConvertAll(o => new ToolboxItem { ItemPerfab = o.ToolboxPrefab, Count = 0 }).ToArray();
+            if (Host.Server != null)
+            {
+                PlayerPrefs.SetString("PlatformServerUrl", Host.Server);
+            }
+            Go("ButtonUpdateLevels", uiRoot);
+            Host.Bind("ButtonUpdateLevels", LevelsDataManager.UpdateLevelsFromServer);
         }
     }
 

@@ -44,11 +44,12 @@ public static class TestGame
     }
 
     /// <summary>
-    /// Loads a scene through the host's builder and runs half a second of frames.
+    /// Loads a scene through the host's builder (in editor mode if asked) and runs half a second of frames.
     /// </summary>
-    public static void Start(string scene, int level = 1)
+    public static void Start(string scene, int level = 1, bool editor = false)
     {
         Fresh();
+        GameManager.IsEditorMode = editor;
         ScenesManager.CurrentLevel = level;
         ScenesManager.CurrentLevelVersion = -1;
         EngineHost.LoadScene(scene);

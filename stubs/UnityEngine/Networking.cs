@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.Networking (UnityWebRequest and its handlers): real HTTP through HttpClient,
-// sent in the background; the operation Send returns is done once the answer is in.
+// sent in the background; the operation Send returns waits for the answer when the frame loop asks,
+// so on the simulated clock the answer comes in the next frame.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
@@ -91,7 +93,7 @@ namespace UnityEngine.Networking
             _task = task;
         }
 
-        public override bool isDone => _task.IsCompleted;
+        public override bool isDone => _task.Wait(Timeout.Infinite);
     }
 
     public class UploadHandler
