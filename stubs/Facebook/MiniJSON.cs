@@ -9,6 +9,9 @@ namespace Facebook.MiniJSON
 {
     public static class Json
     {
+        // Quotes and non-ASCII text are written as they are, not as \u escapes.
+        internal static readonly JsonSerializerOptions Options = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
         /// <summary>
         /// Null when the text is not valid JSON.
         /// </summary>
@@ -29,7 +32,7 @@ namespace Facebook.MiniJSON
 
         public static string Serialize(object obj)
         {
-            return JsonSerializer.Serialize(obj);
+            return JsonSerializer.Serialize(obj, Options);
         }
 
         private static object ToObject(JsonElement element)

@@ -174,7 +174,7 @@ namespace UnityEngine
 
         private static void WriteString(StringBuilder json, string text)
         {
-            json.Append(JsonSerializer.Serialize(text));
+            json.Append(JsonSerializer.Serialize(text, Facebook.MiniJSON.Json.Options));
         }
 
         private static object Fill(object target, Dictionary<string, object> values)
