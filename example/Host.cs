@@ -87,6 +87,9 @@ public static class Host
             case "trigger":
                 Contact(Find(parts[1]), Find(parts[2]), true);
                 break;
+            case "spin":
+                Find(parts[1]).GetComponent<Rigidbody2D>().angularVelocity = Num(parts[2]);
+                break;
             case "wait":
                 Run(Num(parts[1]));
                 return true;
@@ -103,10 +106,16 @@ public static class Host
     }
 
     /// <summary>
-    /// An object by ObjectID or name; active ones first.
+    /// An object by ObjectID or name; active ones first. "A/B" is the part named B inside A.
     /// </summary>
     public static GameObject Find(string name)
     {
+        int slash = name.LastIndexOf('/');
+        if (slash > 0)
+        {
+            var part = Find(name.Substring(0, slash)).GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == name.Substring(slash + 1));
+            return part != null ? part.gameObject : throw new ArgumentException("nothing named " + name);
+        }
         var baseObject = UnityEngine.Object.FindObjectsOfType<BaseObject>().FirstOrDefault(o => o.ObjectID == name);
         if (baseObject != null)
         {
@@ -246,9 +255,10 @@ public static class Host
                 {
                     continue;
                 }
-                text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "  {0} {1} ({2:0.##}, {3:0.##}) rot {4:0} {5}{6}{7}",
+                text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "  {0} {1} ({2:0.##}, {3:0.##}) rot {4:0} {5}{6}{7}{8}",
                     baseObject.ObjectID, baseObject.GetType().Name, child.position.x, child.position.y, child.eulerAngles.z,
-                    child.gameObject.activeSelf ? "active" : "hidden", baseObject.IsMechanicActivated ? " activated" : "", baseObject.ForbiddenPosition ? " FORBIDDEN" : ""));
+                    child.gameObject.activeSelf ? "active" : "hidden", baseObject.IsMechanicActivated ? " activated" : "", baseObject.ForbiddenPosition ? " FORBIDDEN" : "",
+                    baseObject is IConnectableObject connectable && connectable.GetConnectedObjectID() != null ? " -> " + connectable.GetConnectedObjectID() : ""));
             }
             var controls = GameObject.Find("FeedbackControl").transform.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.name);
             text.AppendLine("controls: " + string.Join(" ", controls));

@@ -32,8 +32,9 @@ public static class Prefabs
         Chain.AddComponent<CircleCollider2D>().radius = 0.1f;
         Chain.AddComponent<HingeJoint2D>();
         Chain.AddComponent<Breakable>();
+        Chain.layer = 8;
 
-        AddKind<BallObject>("Ball", false, false, false, (go, o) => Circle(go, 0.5f));
+        AddKind<BallObject>("Ball", false, false, false, (go, o) => { }, typeof(CircleCollider2D));
         AddKind<FlaskObject>("Flask", true, false, false, Flask);
         AddKind<FlaskObject>("BonusFlask", false, false, true, Flask);
         AddKind<FlaskObject>("FileFlask", false, true, false, Flask);
@@ -60,6 +61,65 @@ public static class Prefabs
             o.LeftScalepan = Child(go, "LeftScalepan", false);
             o.RightScalepan = Child(go, "RightScalepan", false);
         });
+        AddKind<RollerObject>("Roller", false, false, false, (go, o) =>
+        {
+            Belt(go, o);
+            o.Roller = Wheel(go, "Roller");
+        });
+        AddKind<HamsterObject>("Hamster", false, false, false, (go, o) =>
+        {
+            Belt(go, o);
+            o.Humster = Child(go, "Humster", false);
+            o.Humster.AddComponent<Animator>().enabled = false;
+            o.HumsterWheel = Wheel(go, "HumsterWheel");
+            o.HumsterWheel.AddComponent<HingeJoint2D>().motor = new JointMotor2D { motorSpeed = 100f };
+        });
+        AddKind<CoolerObject>("Cooler", false, false, false, (go, o) =>
+        {
+            Belt(go, o);
+            o.Roller = Wheel(go, "Roller");
+            o.Cooler = Child(go, "Cooler", false);
+            o.Cooler.AddComponent<Animator>();
+            o.WindParticlesForward = Widget(go, "WindForward").AddComponent<ParticleSystem>();
+            o.WindParticlesBackward = Widget(go, "WindBackward").AddComponent<ParticleSystem>();
+            go.AddComponent<AreaEffector2D>().enabled = false;
+        });
+        AddKind<RopeConnectableObject>("RopeObject", false, false, false, (go, o) =>
+        {
+            Rope(go, o);
+            o.IsStatic = true;
+        });
+        AddKind<BalloonObject>("Balloon", false, false, false, (go, o) =>
+        {
+            Rope(go, o);
+            o.Connector.transform.localPosition = new Vector3(0f, -0.5f, 0f);
+            go.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "Balloon" };
+            go.GetComponent<Rigidbody2D>().gravityScale = -1.5f;
+            go.AddComponent<Animator>().enabled = false;
+            go.AddComponent<Shadow>();
+        }, typeof(PolygonCollider2D));
+        AddKind<ScissorsObject>("Scissors", false, false, false, (go, o) =>
+        {
+            o.Knife1 = Child(go, "Knife1", false);
+            o.Knife2 = Child(go, "Knife2", false);
+            o.Knife1.layer = o.Knife2.layer = 11;
+            o.Knife1.GetComponent<Collider2D>().enabled = o.Knife2.GetComponent<Collider2D>().enabled = false;
+            ToParent(o.Knife1, "Blade", go);
+            ToParent(o.Knife2, "Handle", go);
+            o.ActivateLayer = 1;
+        });
+        AddKind<FurObject>("Fur", false, false, false, (go, o) =>
+        {
+            o.TopEdge = ToParent(go, "FurTopEdge", go);
+            o.BottomEdge = ToParent(go, "FurBottomEdge", go);
+            o.Body = Child(go, "Body", false);
+            o.TopEdge.GetComponent<Collider2D>().enabled = o.BottomEdge.GetComponent<Collider2D>().enabled = o.Body.GetComponent<Collider2D>().enabled = false;
+            o.Fun = Child(go, "Fun", false);
+            o.WindParticles = Widget(go, "WindParticles").AddComponent<ParticleSystem>();
+            o.WindEffector = Widget(go, "WindEffector");
+            o.WindEffector.AddComponent<AreaEffector2D>();
+            o.WindEffector.SetActive(false);
+        });
 
         var containerRoot = EngineHost.CreatePrefab("ToolboxContainer");
         var items = Child(containerRoot, "Items", false);
@@ -76,12 +136,12 @@ public static class Prefabs
         BuildDialogs();
     }
 
-    private static void AddKind<T>(string name, bool isGoal, bool isFile, bool isBonus, Action<GameObject, T> extra) where T : BaseObject
+    private static void AddKind<T>(string name, bool isGoal, bool isFile, bool isBonus, Action<GameObject, T> extra, Type collider = null) where T : BaseObject
     {
         var go = EngineHost.CreatePrefab(name);
         go.AddComponent<SpriteRenderer>();
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
-        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        ((Collider2D)go.AddComponent(collider ?? typeof(BoxCollider2D))).isTrigger = true;
         var baseObject = go.AddComponent<T>();
         baseObject.IsDraggable = true;
         baseObject.IsRotatable = true;
@@ -98,10 +158,52 @@ public static class Prefabs
         LevelObjects.Add(new LevelObject { Key = name, ObjectPrefab = go, ToolboxPrefab = toolbox, IsGoal = isGoal, IsFile = isFile, IsBonus = isBonus });
     }
 
-    private static void Circle(GameObject go, float radius)
+    /// <summary>
+    /// A belt wheel: links go round its Container, a Chain drawn with the belt materials.
+    /// </summary>
+    private static void Belt(GameObject go, BeltConnectableObject belt)
     {
-        UnityEngine.Object.Destroy(go.GetComponent<BoxCollider2D>());
-        go.AddComponent<CircleCollider2D>().radius = radius;
+        belt.IsConnectable = true;
+        belt.ChainPerfab = Chain;
+        belt.BeltMaterial = new Material { name = "Belt" };
+        belt.BeltShadowMaterial = new Material { name = "BeltShadow" };
+        belt.Container = Widget(go, "Container");
+        belt.Container.AddComponent<CircleCollider2D>();
+    }
+
+    /// <summary>
+    /// A rope end: the rope hangs from its Connector, a Chain drawn with the rope materials.
+    /// </summary>
+    private static void Rope(GameObject go, RopeConnectableObject rope)
+    {
+        rope.IsConnectable = true;
+        rope.ChainPerfab = Chain;
+        rope.RopeMaterial = new Material { name = "Rope" };
+        rope.RopeShadowMaterial = new Material { name = "RopeShadow" };
+        rope.Connector = Widget(go, "Connector");
+        rope.Connector.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        rope.ConnectorSprite = Child(go, "ConnectorSprite", false);
+    }
+
+    /// <summary>
+    /// A wheel at rest while placing: kinematic, its collider off until the run.
+    /// </summary>
+    private static GameObject Wheel(GameObject go, string name)
+    {
+        var wheel = Child(go, name, true);
+        wheel.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        wheel.GetComponent<Collider2D>().enabled = false;
+        return wheel;
+    }
+
+    /// <summary>
+    /// A part whose collisions go to the object (scissors handle and blade, fur edges).
+    /// </summary>
+    private static GameObject ToParent(GameObject parent, string name, GameObject root)
+    {
+        var part = Child(parent, name, false);
+        part.AddComponent<ChildCollisonToParent>().Parent = root;
+        return part;
     }
 
     private static void Flask(GameObject go, FlaskObject flask)
