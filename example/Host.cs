@@ -78,6 +78,9 @@ public static class Host
             case "drag":
                 Drag(Find(parts[1]), new Vector3(Num(parts[2]), Num(parts[3]), 0f));
                 break;
+            case "slide":
+                Find(parts[1]).GetComponent<UnityEngine.UI.Slider>().value = Num(parts[2]);
+                break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]));
                 break;
@@ -231,11 +234,15 @@ public static class Host
         {
             text.AppendLine("dialog " + dialog.GetType().Name + ": " + Texts(dialog.gameObject) + " buttons [" + Buttons(dialog.gameObject) + "]");
         }
+        if (UnityEngine.Object.FindObjectOfType<OptionsDialog>() != null)
+        {
+            text.AppendLine("mixer: " + string.Join(" ", new[] { Prefabs.SoundGroup, Prefabs.MusicGroup }.Select(g => Decibels(g.audioMixer, g.name + "Volume"))));
+        }
         var gameManager = GameManager.Instance;
         if (EngineHost.ActiveScene == "GameScene" && gameManager != null)
         {
             text.AppendLine("timer " + gameManager.TimerLabel.text + "  hints " + Label("HintsCount") + "  gems " + ServiceLocator.Get<IGameInfoServices>().Gems
-                + "  energy " + ServiceLocator.Get<ILifeService>().GetCurrentEnergy() + (GameManager.IsGameStarted ? "  playing" : "") + (gameManager.IsPause ? "  paused" : ""));
+                + "  energy " + ServiceLocator.Get<ILifeService>().GetCurrentEnergy() + (GameObject.Find("TimerAnimation") != null ? "  bonus " + Label("TimerAnimation") : "") + (GameManager.IsGameStarted ? "  playing" : "") + (gameManager.IsPause ? "  paused" : ""));
             var toolbox = gameManager.ScrollViewGrid.GetComponentsInChildren<ToolBoxItemContainer>()
                 .Select(c => c.ToolBoxItem.ItemPerfab.name + " x" + c.GetComponentsInChildren<ToolBoxItem>().Length);
             text.AppendLine("toolbox: " + string.Join(", ", toolbox));
@@ -255,14 +262,19 @@ public static class Host
         }
         else if (EngineHost.ActiveScene == "MainScene")
         {
-            text.AppendLine("menu buttons [" + Buttons(GameObject.Find("Menu")) + "]");
+            text.AppendLine("menu buttons [" + Buttons(GameObject.Find("Menu")) + "]" + (GameManager.IsEditorMode ? "  editor mode" : "")
+                + (EngineHost.LastOpenedUrl != null ? "  opened " + EngineHost.LastOpenedUrl : ""));
             if (GameObject.Find("Missions") != null)
             {
                 text.AppendLine("missions: " + string.Join(", ", StorageManager.Levels.Items.Take(GameObject.Find("Content").transform.childCount)
                     .Select(l => l.LevelNumber + " " + l.State + (l.StarsCount > 0 ? " " + l.StarsCount + "*" : ""))));
             }
-            var rows = UnityEngine.Object.FindObjectsOfType<PlayerItem>().Select(r => Texts(r.gameObject));
+            // The row at the view's centre is marked with a star.
+            var rows = UnityEngine.Object.FindObjectsOfType<PlayerItem>().Select(r => Texts(r.gameObject)
+                + (Mathf.Abs(GameObject.Find("TopPlayersDialog").transform.InverseTransformPoint(r.transform.position).y) < 1f ? " *" : ""));
             text.AppendLine("leaderboard: " + (GameObject.Find("FacebookDialog") != null ? Texts(GameObject.Find("FacebookDialog")) + " " + Buttons(GameObject.Find("FacebookDialog")) : string.Join(" | ", rows)));
+            var credits = GUI.Drawn.Select(d => string.Format(System.Globalization.CultureInfo.InvariantCulture, "at y {0:0} \"{1}\"", d.rect.y, d.text.Split('\n')[0]));
+            text.AppendLine("credits: " + string.Join(", ", credits) + string.Format(System.Globalization.CultureInfo.InvariantCulture, "; credits view y {0:0}", GameObject.Find("CreditsView").transform.localPosition.y));
         }
         var events = GameAnalytics.Events.Skip(_eventsShown).ToList();
         _eventsShown = GameAnalytics.Events.Count;
@@ -271,6 +283,12 @@ public static class Host
             text.AppendLine("events: " + string.Join(", ", events));
         }
         return text.ToString();
+    }
+
+    private static string Decibels(UnityEngine.Audio.AudioMixer mixer, string name)
+    {
+        float value;
+        return mixer.GetFloat(name, out value) ? string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}={1:0.#} dB", name, value) : name + " unset";
     }
 
     private static string Label(string name)
@@ -283,7 +301,8 @@ public static class Host
     {
         var texts = root.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.name + "=\"" + t.text + "\"")
             .Concat(root.GetComponentsInChildren<UILabel>().Select(t => t.name + "=\"" + t.text + "\""))
-            .Concat(root.GetComponentsInChildren<UIWidget>().Where(w => !(w is UILabel)).Select(w => w.name));
+            .Concat(root.GetComponentsInChildren<UIWidget>().Where(w => !(w is UILabel)).Select(w => w.name))
+            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Slider>().Select(s => s.name + "=" + s.value.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         return string.Join(" ", texts);
     }
 
@@ -372,10 +391,15 @@ public class HostButton : MonoBehaviour
 {
     public MonoBehaviour Target;
     public string Method;
+    /// <summary>
+    /// The values the button passes, as inspector-set arguments do.
+    /// </summary>
+    public int[] Arguments;
 
     public void Click()
     {
-        Target.GetType().GetMethod(Method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null)
-            .Invoke(Target, null);
+        var args = Arguments.Cast<object>().ToArray();
+        Target.GetType().GetMethod(Method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Array.ConvertAll(args, a => a.GetType()), null)
+            .Invoke(Target, args);
     }
 }

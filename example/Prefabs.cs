@@ -209,6 +209,9 @@ public static class Prefabs
         Set(options, "_musicGroup", MusicGroup);
         options._soundSlider = Widget(options.gameObject, "SoundSlider").AddComponent<Slider>();
         options._musicSlider = Widget(options.gameObject, "MusicSlider").AddComponent<Slider>();
+        // Authored at full volume, the mixer's own 0 dB: a kept volume of 0 then reaches the mixer.
+        options._soundSlider.value = 1f;
+        options._musicSlider.value = 1f;
         Text(Button(options.gameObject, "ButtonClose", options, "CloseAction"), "CloseLabel").gameObject.AddComponent<SmartLocalization.Editor.LocalizedText>().localizedKey = "OK";
 
         var store = Dialog<StoreDialog>("StoreDialog");
@@ -216,8 +219,11 @@ public static class Prefabs
         var tabs = new ImageHighlightScript[Enum.GetValues(typeof(ShopItemCategory)).Length];
         for (int i = 0; i < tabs.Length; i++)
         {
-            tabs[i] = Widget(store.gameObject, "Tab" + (ShopItemCategory)i).AddComponent<ImageHighlightScript>();
-            Set(tabs[i], "_highlight", Widget(tabs[i].gameObject, "Highlight"));
+            tabs[i] = Button(store.gameObject, "Tab" + (ShopItemCategory)i, store, "SetCategory").AddComponent<ImageHighlightScript>();
+            tabs[i].GetComponent<HostButton>().Arguments = new[] { i };
+            var highlight = Text(tabs[i].gameObject, "Tab");
+            highlight.text = ((ShopItemCategory)i).ToString();
+            Set(tabs[i], "_highlight", highlight.gameObject);
         }
         Set(store, "_tabs", tabs);
         var containers = new StoreContainer[6];

@@ -41,6 +41,7 @@ public static class TestGame
         LevelBuilder.IsReload = false;
         Time.timeScale = 1f;
         GameAnalytics.Events.Clear();
+        Facebook.Unity.FB.TestReset();
     }
 
     /// <summary>

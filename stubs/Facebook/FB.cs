@@ -55,7 +55,7 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get; private set; }
+        public static AccessToken CurrentAccessToken { get; internal set; }
 
         public string UserId { get; private set; }
 
@@ -86,6 +86,17 @@ namespace Facebook.Unity
         }
 
         public static bool IsInitialized { get; private set; }
+
+        /// <summary>
+        /// For tests: not initialized, nobody logged in, no kept scores, billing unpaid.
+        /// </summary>
+        public static void TestReset()
+        {
+            IsInitialized = false;
+            AccessToken.CurrentAccessToken = null;
+            _scores.Clear();
+            Canvas.TestPaid = false;
+        }
 
         public static bool IsLoggedIn
         {
