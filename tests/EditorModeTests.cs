@@ -76,7 +76,7 @@ public class EditorModeTests
         Application.dataPath = Path.Combine(TestGame.DataDir, "Assets");
         var levels = Directory.CreateDirectory(Path.Combine(Application.dataPath, "RubesLab/Resources/Levels"));
         Host.Execute("click ButtonUpdateLevels");
-        Assert.Equal(new[] { "L1.txt", "L2.txt" }, levels.GetFiles().Select(f => f.Name).OrderBy(n => n));
-        Assert.Equal(9, JsonUtility.FromJson<LevelData>(File.ReadAllText(Path.Combine(levels.FullName, "L2.txt"))).CartObjects.Count);
+        Assert.Equal(new[] { "L1.txt", "L2.txt", "L3.txt" }, levels.GetFiles().Select(f => f.Name).OrderBy(n => n));
+        Assert.Equal(Prefabs.LevelObjects.Count, JsonUtility.FromJson<LevelData>(File.ReadAllText(Path.Combine(levels.FullName, "L2.txt"))).CartObjects.Count);
     }
 }
