@@ -28,7 +28,7 @@ public class PartsTests
         settings.Set("url", "http://host:1");
         settings.Set("dto", new ApplicationDataDto { key = "L1", version = 3 });
 
-        ServiceTests.Restart();
+        TestGame.Restart();
         Assert.Equal((7, "a b", true, 1, 0.25f), (SettingsManager.Get("int", 0), SettingsManager.Get("text", ""), SettingsManager.Get("flag", false), SettingsManager.Get("flag", 0), SettingsManager.Get("volume", 0f)));
         Assert.False(PlayerPrefs.HasKey("double"));
         Assert.Equal(9, SettingsManager.Get("missing", 9));

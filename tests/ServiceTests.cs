@@ -12,18 +12,6 @@ using Xunit;
 public class ServiceTests
 {
     /// <summary>
-    /// The game started again on the same player folder.
-    /// </summary>
-    public static void Restart(string scene = "MainScene")
-    {
-        EngineHost.Reset();
-        Host.Setup(Path.Combine(TestGame.Root, "src"), TestGame.DataDir);
-        ((Locator)typeof(ServiceLocator).GetField("_locator", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Reset();
-        EngineHost.LoadScene(scene);
-        Host.Run(0.5f);
-    }
-
-    /// <summary>
     /// Time passes for the scheduled refills; the scheduler then checks them within a second.
     /// </summary>
     private static void Pass(double minutes)
@@ -99,7 +87,7 @@ public class ServiceTests
         Assert.Equal(1, completed);
         Assert.InRange(ticks, 2, 4);
 
-        Restart();
+        TestGame.Restart();
         var pending = Assert.Single(TestGame.Service<ISceduleService>().GetTriggers(TimeTriggerType.NONE));
         Assert.Equal(TimeSpan.FromHours(1).Ticks, pending.Interval);
     }
@@ -115,7 +103,7 @@ public class ServiceTests
         Assert.False(tips.ShouldShowHint(TipsStep.StartLevel));
         Assert.True(tips.ShouldShowHint(TipsStep.UsedHint));
 
-        Restart();
+        TestGame.Restart();
         tips = TestGame.Service<ITipsService>();
         Assert.True(tips.IsStepCompleted(TipsStep.StartLevel));
         tips.InCompletedStep(TipsStep.StartLevel);
@@ -184,7 +172,7 @@ public class ServiceTests
 
         info.AddDoubleTime(TimeSpan.FromHours(1));
         info.AddDoubleTime(TimeSpan.FromHours(1));
-        Restart();
+        TestGame.Restart();
         Assert.Equal(120, TestGame.Service<IGameInfoServices>().DoubleTimeLeft.TotalMinutes, 0);
     }
 }

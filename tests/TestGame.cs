@@ -36,7 +36,7 @@ public static class TestGame
             Directory.Delete(DataDir, true);
         }
         Host.Setup(Path.Combine(Root, "src"), DataDir);
-        ((Locator)typeof(ServiceLocator).GetField("_locator", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Reset();
+        DropServices();
         GameManager.IsEditorMode = false;
         LevelBuilder.IsReload = false;
         Time.timeScale = 1f;
@@ -57,6 +57,23 @@ public static class TestGame
         StorageManager.Levels.Load();
         StorageManager.Audio.Load();
         Host.Run(0.5f);
+    }
+
+    /// <summary>
+    /// The game started again on the same player folder.
+    /// </summary>
+    public static void Restart(string scene = "MainScene")
+    {
+        EngineHost.Reset();
+        Host.Setup(Path.Combine(Root, "src"), DataDir);
+        DropServices();
+        EngineHost.LoadScene(scene);
+        Host.Run(0.5f);
+    }
+
+    private static void DropServices()
+    {
+        ((Locator)typeof(ServiceLocator).GetField("_locator", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Reset();
     }
 
     public static T Service<T>() where T : IService
