@@ -8,7 +8,7 @@ namespace Data
     /// </summary>
     public static class ShopCatalogue
     {
-        private const string ProductUrl = "https://www.example.com/rubeslab/products/{0}.html";
+        private const string ProductUrl = "https://www.example.com/products/{0}.html";
 
         public static readonly IList<ShopItemModel> Items = new List<ShopItemModel>
         {
