@@ -35,9 +35,7 @@ public class MissionSucceedDialog : BaseDialog
 
     public void SetRating(int rate)
     {
-        // The loop starts at 1, so rate - 1 stars are turned on, e.g. rate 3 lights _starts[0] and
-        // _starts[1].
-        for (int i = 1; i < rate; i++)
+        for (int i = 1; i <= rate; i++)
         {
             _starts[i - 1].SetActive(true);            
         }

@@ -87,6 +87,7 @@ public class GameSceneTests
         Assert.True(int.Parse(TextOf(dialog, "Score")) > 0);
         var level = StorageManager.Levels.Items[0];
         Assert.Equal(LevelStateEnum.Completed, level.State);
+        Assert.Equal(level.StarsCount, dialog.GetComponentsInChildren<UnityEngine.UI.Text>().Count(t => t.name.StartsWith("Star")));
         Assert.Equal(LevelStateEnum.Current, StorageManager.Levels.Items[1].State);
         Assert.Equal(2, TestGame.Service<IGameInfoServices>().Gems);
         Assert.Contains("Complete:Level 1", GameAnalytics.Events);
