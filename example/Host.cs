@@ -93,6 +93,11 @@ public static class Host
             case "trigger":
                 Contact(Find(parts[1]), Find(parts[2]), true);
                 break;
+            case "leave":
+                // The end of a trigger overlap, reported to both objects.
+                Find(parts[1]).SendMessage("OnTriggerExit2D", Find(parts[2]).GetComponent<Collider2D>());
+                Find(parts[2]).SendMessage("OnTriggerExit2D", Find(parts[1]).GetComponent<Collider2D>());
+                break;
             case "spin":
                 Find(parts[1]).GetComponent<Rigidbody2D>().angularVelocity = Num(parts[2]);
                 break;
@@ -275,10 +280,11 @@ public static class Host
                 {
                     continue;
                 }
-                text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "  {0} {1} ({2:0.##}, {3:0.##}) rot {4:0} {5}{6}{7}{8}",
+                text.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "  {0} {1} ({2:0.##}, {3:0.##}) rot {4:0}{9} {5}{6}{7}{8}",
                     baseObject.ObjectID, baseObject.GetType().Name, child.position.x, child.position.y, child.eulerAngles.z,
                     child.gameObject.activeSelf ? "active" : "hidden", baseObject.IsMechanicActivated ? " activated" : "", baseObject.ForbiddenPosition ? " FORBIDDEN" : "",
-                    baseObject is IConnectableObject connectable && connectable.GetConnectedObjectID() != null ? " -> " + connectable.GetConnectedObjectID() : ""));
+                    baseObject is IConnectableObject connectable && connectable.GetConnectedObjectID() != null ? " -> " + connectable.GetConnectedObjectID() : "",
+                    child.eulerAngles.y > 90f ? " turned" : ""));
             }
             var controls = GameObject.Find("FeedbackControl").transform.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.name);
             text.AppendLine("controls: " + string.Join(" ", controls));

@@ -138,7 +138,14 @@ public static class Scenes
             var item = Go("Level" + level, content);
             item.AddComponent<LayoutElement>().minHeight = 100f;
             item.AddComponent<Text>().text = "Level " + level;
-            Host.Bind(item.name, () => ScenesManager.LoadLevel(level));
+            // A locked level's item starts nothing.
+            Host.Bind(item.name, () =>
+            {
+                if (StorageManager.Levels.Items[level - 1].State != LevelStateEnum.Locked)
+                {
+                    ScenesManager.LoadLevel(level);
+                }
+            });
         }
         missions.SetActive(false);
 

@@ -52,6 +52,9 @@ public class GameSceneTests
         Host.Execute("click ButtonPlay");
         Assert.False(GameManager.IsGameStarted);
         Assert.Same(overlapping, Object.FindObjectOfType<FeedbackControl>().ActiveObject);
+        Host.Execute("leave " + overlapping.ObjectID + " magnet");
+        Host.Execute("click ButtonPlay");
+        Assert.True(GameManager.IsGameStarted);
     }
 
     [Fact]

@@ -43,7 +43,10 @@ public class MenuTests
         Assert.Equal("https://www.facebook.com/examplestudio", EngineHost.LastOpenedUrl);
 
         Host.Execute("click Level2");
-        Assert.Equal(2, ScenesManager.CurrentLevel);
+        Assert.Equal("MainScene", EngineHost.ActiveScene);
+        Assert.Contains("missions: 1 Current, 2 Locked", TestGame.Screen());
+        Host.Execute("click Level1");
+        Assert.Equal(1, ScenesManager.CurrentLevel);
         Host.Execute("click ButtonOk");
         Host.Execute("key Escape");
         Host.Execute("click ButtonSelectLevel");
@@ -125,6 +128,7 @@ public class MenuTests
         Host.Execute("click BuyItem5");
         Assert.True(TestGame.Service<ILifeService>().IsUnlimitedEnergy);
 
+        StorageManager.Levels.Items[1].State = LevelStateEnum.Current;
         Host.Execute("click ButtonStart");
         Host.Execute("click Level2");
         Host.Execute("click ButtonOk");
