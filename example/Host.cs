@@ -62,6 +62,7 @@ public static class Host
         {
             return true;
         }
+        EngineHost.SoundsPlayed.Clear();
         switch (parts[0])
         {
             case "quit":
@@ -88,7 +89,7 @@ public static class Host
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]));
                 break;
             case "contact":
-                Contact(Find(parts[1]), Find(parts[2]), false);
+                Contact(Find(parts[1]), Find(parts[2]), false, parts.Length > 3 ? Num(parts[3]) : 3f);
                 break;
             case "trigger":
                 Contact(Find(parts[1]), Find(parts[2]), true);
@@ -157,9 +158,10 @@ public static class Host
     }
 
     /// <summary>
-    /// A collision (or trigger overlap) reported to both objects, as the physics engine would.
+    /// A collision (or trigger overlap) reported to both objects, as the physics engine would, with
+    /// the relative speed the two report.
     /// </summary>
-    public static void Contact(GameObject a, GameObject b, bool trigger)
+    public static void Contact(GameObject a, GameObject b, bool trigger, float speed = 3f)
     {
         var colliderA = a.GetComponent<Collider2D>();
         var colliderB = b.GetComponent<Collider2D>();
@@ -169,8 +171,8 @@ public static class Host
             b.SendMessage("OnTriggerEnter2D", colliderA);
             return;
         }
-        a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = colliderB, relativeVelocity = new Vector2(3f, 0f) });
-        b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = colliderA, relativeVelocity = new Vector2(-3f, 0f) });
+        a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = colliderB, relativeVelocity = new Vector2(speed, 0f) });
+        b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = colliderA, relativeVelocity = new Vector2(-speed, 0f) });
     }
 
     /// <summary>
@@ -285,6 +287,7 @@ public static class Host
                     child.gameObject.activeSelf ? "active" : "hidden", baseObject.IsMechanicActivated ? " activated" : "", baseObject.ForbiddenPosition ? " FORBIDDEN" : "",
                     baseObject is IConnectableObject connectable && connectable.GetConnectedObjectID() != null ? " -> " + connectable.GetConnectedObjectID() : "",
                     child.eulerAngles.y > 90f ? " turned" : ""));
+                text.Append(Mechanics(child.gameObject));
             }
             var controls = GameObject.Find("FeedbackControl").transform.Cast<Transform>().Where(c => c.gameObject.activeSelf).Select(c => c.name);
             text.AppendLine("controls: " + string.Join(" ", controls));
@@ -312,6 +315,38 @@ public static class Host
             text.AppendLine("events: " + string.Join(", ", events));
         }
         return text.ToString();
+    }
+
+    /// <summary>
+    /// What the engine now draws or plays differently for an object, read from its engine objects:
+    /// belt or rope links, turned or hidden parts, falling bodies, particles, wind, motors and the
+    /// sounds the line started. The object's own sprite and body go unnamed.
+    /// </summary>
+    private static string Mechanics(GameObject root)
+    {
+        var culture = System.Globalization.CultureInfo.InvariantCulture;
+        Func<Component, string> part = c => c.gameObject == root ? "" : c.name + " ";
+        var links = root.GetComponentsInChildren<Breakable>();
+        var parts = root.GetComponentsInChildren<SpriteRenderer>().Where(r => r.GetComponent<Breakable>() == null).ToList();
+        var seen = new List<string>();
+        if (links.Length > 0)
+        {
+            seen.Add("links " + links.Length + " (" + links.Count(l => l.Broken) + " broken)");
+        }
+        seen.AddRange(parts.Where(r => r.gameObject != root).Select(r => (r.name, Angle: (r.transform.localEulerAngles.z + 180f) % 360f - 180f))
+            .Where(p => Mathf.Abs(p.Angle) > 0.05f).Select(p => string.Format(culture, "{0} turned {1:0.#}", p.name, p.Angle)));
+        seen.AddRange(parts.Where(r => !r.enabled).Select(r => part(r) + "hidden"));
+        seen.AddRange(root.GetComponentsInChildren<Rigidbody2D>()
+            .Where(b => b.bodyType == RigidbodyType2D.Dynamic && b.simulated && b.gravityScale > 0f && b.GetComponent<HingeJoint2D>() == null)
+            .Select(b => part(b) + "falls"));
+        seen.AddRange(root.GetComponentsInChildren<ParticleSystem>().Where(p => p.isPlaying).Select(p => "particles " + p.name));
+        seen.AddRange(root.GetComponentsInChildren<AreaEffector2D>().Where(e => e.enabled)
+            .Select(e => string.Format(culture, "wind {0:0.#} at {1:0}", e.forceMagnitude, e.forceAngle)));
+        seen.AddRange(root.GetComponentsInChildren<HingeJoint2D>().Where(j => j.enabled && j.useMotor)
+            .Select(j => string.Format(culture, "{0} motor {1:0}", j.name, j.motor.motorSpeed)));
+        seen.AddRange(EngineHost.SoundsPlayed.Where(s => s.gameObject == root)
+            .Select(s => string.Format(culture, "sound {0} volume {1:0.##}", s.clip.name, s.volume)));
+        return seen.Count > 0 ? "    " + string.Join(", ", seen) + Environment.NewLine : "";
     }
 
     private static object Private(object target, string field)

@@ -46,7 +46,10 @@ public static class Prefabs
         AddKind<MagnetObject>("Magnet", false, false, false, (go, o) =>
         {
             go.AddComponent<PolygonCollider2D>();
-            o.MagneticParticles = Child(go, "MagneticParticles", false);
+            o.MagneticParticles = Widget(go, "MagneticParticles");
+            // Plays on awake: it shows whenever the magnet shows its particles, off until the run.
+            o.MagneticParticles.AddComponent<ParticleSystem>().Play();
+            o.MagneticParticles.SetActive(false);
         });
         AddKind<TubeObject>("Tube", false, false, false, (go, o) =>
         {
@@ -58,6 +61,8 @@ public static class Prefabs
         {
             o.ScalesLeg = Child(go, "ScalesLeg", false);
             o.ScalesArm = Child(go, "ScalesArm", true);
+            o.ScalesArm.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            o.ScalesArm.AddComponent<HingeJoint2D>();
             o.LeftScalepan = Child(go, "LeftScalepan", false);
             o.RightScalepan = Child(go, "RightScalepan", false);
         });
@@ -72,7 +77,7 @@ public static class Prefabs
             o.Humster = Child(go, "Humster", false);
             o.Humster.AddComponent<Animator>().enabled = false;
             o.HumsterWheel = Wheel(go, "HumsterWheel");
-            o.HumsterWheel.AddComponent<HingeJoint2D>().motor = new JointMotor2D { motorSpeed = 100f };
+            o.HumsterWheel.GetComponent<HingeJoint2D>().motor = new JointMotor2D { motorSpeed = 100f };
         });
         AddKind<CoolerObject>("Cooler", false, false, false, (go, o) =>
         {
@@ -117,7 +122,7 @@ public static class Prefabs
             o.Fun = Child(go, "Fun", false);
             o.WindParticles = Widget(go, "WindParticles").AddComponent<ParticleSystem>();
             o.WindEffector = Widget(go, "WindEffector");
-            o.WindEffector.AddComponent<AreaEffector2D>();
+            o.WindEffector.AddComponent<AreaEffector2D>().forceMagnitude = 2f;
             o.WindEffector.SetActive(false);
         });
 
@@ -186,11 +191,12 @@ public static class Prefabs
     }
 
     /// <summary>
-    /// A wheel at rest while placing: kinematic, its collider off until the run.
+    /// A wheel on its axle (a hinge), at rest while placing: kinematic, its collider off until the run.
     /// </summary>
     private static GameObject Wheel(GameObject go, string name)
     {
         var wheel = Child(go, name, true);
+        wheel.AddComponent<HingeJoint2D>();
         wheel.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         wheel.GetComponent<Collider2D>().enabled = false;
         return wheel;

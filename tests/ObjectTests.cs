@@ -65,7 +65,7 @@ public class ObjectTests
     }
 
     [Fact]
-    public void FlaskBreaksIntoPartsOncePerRun()
+    public void FlaskBreaksIntoPartsOncePerRunAndTheBallSoundsByItsSpeed()
     {
         Level(1);
         var flask = Placed<FlaskObject>("bonus");
@@ -75,7 +75,8 @@ public class ObjectTests
         Host.Execute("click ButtonPlay");
         int raised = 0;
         flask.OnMechanicActivate = () => raised++;
-        Host.Execute("contact ball bonus");
+        Host.Execute("contact ball bonus 1.5");
+        Assert.Equal(0.25f, Placed<BallObject>("ball").GetComponent<AudioSource>().volume, 3);
         Host.Execute("contact ball bonus");
         Assert.True(flask.IsMechanicActivated);
         Assert.All(flask.Parts, p => Assert.Equal(RigidbodyType2D.Dynamic, p.bodyType));

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine audio (AudioSource, AudioClip, UnityEngine.Audio mixers): no sound is
-// played; playing state and mixer values are kept.
+// played; playing state, the sounds started (EngineHost.SoundsPlayed) and mixer values are kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,6 +30,10 @@ namespace UnityEngine
         public void Play()
         {
             _playing = enabled && gameObject.activeInHierarchy;
+            if (_playing)
+            {
+                EngineHost.SoundsPlayed.Add(this);
+            }
         }
 
         public void Stop()

@@ -171,16 +171,19 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
+        private bool _playing;
+
+        // A system on an inactive object does not play.
+        public bool isPlaying => _playing && gameObject.activeInHierarchy;
 
         public void Play()
         {
-            isPlaying = true;
+            _playing = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            _playing = false;
         }
     }
 }

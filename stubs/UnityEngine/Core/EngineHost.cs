@@ -25,6 +25,8 @@ namespace UnityEngine
         public static string ActiveScene { get; private set; } = "";
         public static bool QuitRequested { get; set; }
         public static string LastOpenedUrl { get; set; }
+        // The sounds started, in order, since the host last cleared the list.
+        public static readonly List<AudioSource> SoundsPlayed = new List<AudioSource>();
 
         // Runs on Reset so other stand-ins (PlayerPrefs) can drop what they keep in memory.
         public static event Action Resetting;
@@ -182,6 +184,7 @@ namespace UnityEngine
             ActiveScene = "";
             QuitRequested = false;
             LastOpenedUrl = null;
+            SoundsPlayed.Clear();
             Time._time = Time._fixedTime = Time._realtime = Time._levelLoadTime = 0;
             Time.deltaTime = 0f;
             Time.timeScale = 1f;
