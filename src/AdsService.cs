@@ -22,8 +22,8 @@ public class AdsService : IAdsService
         var option = new ShowOptions();
         option.resultCallback = (r) =>
         {
-            // Fires only when the ad finished. Skipped or failed ads call nothing.
-            if (r == ShowResult.Finished && OnIntersentialClosed != null)
+            // Fires whatever the result: a skipped or failed ad is closed too.
+            if (OnIntersentialClosed != null)
                 OnIntersentialClosed();
         };
 

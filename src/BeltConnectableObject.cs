@@ -42,7 +42,7 @@ public class BeltConnectableObject : BaseObject, IConnectableObject
 	{
 		// The old link is dropped first, so a refused connection leaves this object unconnected
 		// rather than keeping its previous link.
-		ConnectedObject = null;
+		Diconnect();
 		// Refuses a link back to an object already linked to this one, so two objects never point
 		// at each other.
 		if (ConnectedToObjects.Contains(connectableObject as BeltConnectableObject))
@@ -100,10 +100,15 @@ public class BeltConnectableObject : BaseObject, IConnectableObject
 
 	/// <summary>
 	/// Walks links in both directions; passing the caller as parent stops the walk from going
-	/// straight back, but a longer loop of links would recurse without end.
+	/// straight back, and an object already on the walk ends a longer loop of links.
 	/// </summary>
 	public void SetKinematicRecursive(bool isKinematic, BeltConnectableObject parent)
 	{
+		if (_isWalked)
+		{
+			return;
+		}
+		_isWalked = true;
 		ObjectRigibody.bodyType = isKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
 		if (ConnectedObject && ConnectedObject != parent)
 		{
@@ -117,6 +122,7 @@ public class BeltConnectableObject : BaseObject, IConnectableObject
 				connectedToObject.SetKinematicRecursive(isKinematic, this);
 			}
 		}
+		_isWalked = false;
 	}
 
 	public override void Deactivate()
@@ -167,6 +173,8 @@ public class BeltConnectableObject : BaseObject, IConnectableObject
 	public List<BeltConnectableObject> ConnectedToObjects;
 
 	private GameObject _connectOnStartObject;
+
+	private bool _isWalked;
 
 	private GameObject circle1;
 	private GameObject circle2;

@@ -51,19 +51,19 @@ public class ConnectionRenderer
                 _lineRend.material.mainTextureScale = new Vector2(_chains.Count, 0.95f);
             }
         }
-        _shadowlineRend.SetVertexCount(_chains.Count);
         if (_lineRend)
         {
+            _shadowlineRend.SetVertexCount(_chains.Count);
             if (width <= 0)
             {
                 width = _chains[0].GetComponent<Renderer>().bounds.size.x;
             }
             _lineRend.SetWidth(width, width);
             _shadowlineRend.SetWidth(width, width);
+            // Kept hidden until Update has set real vertex positions.
+            _lineRend.enabled = false;
+            _shadowlineRend.enabled = false;
         }
-        // Kept hidden until Update has set real vertex positions.
-        _lineRend.enabled = false;
-        _shadowlineRend.enabled = false;
     }
 
     public void Update()

@@ -45,6 +45,7 @@ public class FeedbackConnectControl : MonoBehaviour
 	{
 		var control = GetComponent<UI2DSprite> ();
 		var rope  = activeObject.GetComponent<RopeConnectableObject> () as RopeConnectableObject;
+		_IsRopeConnection = false;
 		if ( rope )
 		{
 			control.sprite2D = rope.IsConnected ? RopeDisconnectSprite : RopeConnectSprite;

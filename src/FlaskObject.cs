@@ -70,10 +70,10 @@ public class FlaskObject : BaseObject
 		// Waits one physics step before changing colliders, so changes are not made inside the
 		// collision callback.
 		yield return new WaitForFixedUpdate();
-		GetComponent<Collider2D>().isTrigger = true;
 		// _isBreaked makes repeated hits within a run do nothing.
 		if (coll.GetComponent<Rigidbody2D>() != null && coll.GetComponent<Rigidbody2D>().bodyType == RigidbodyType2D.Dynamic && coll.GetComponent<BaseObject>() != null && isActive && !_isBreaked)
 		{
+			GetComponent<Collider2D>().isTrigger = true;
 			_isBreaked = true;
 			if (Crystal.activeSelf)
 			{
@@ -86,12 +86,11 @@ public class FlaskObject : BaseObject
 				rigidbody.bodyType = RigidbodyType2D.Dynamic;
 				rigidbody.simulated = true;
 				rigidbody.AddForceAtPosition(Vector3.one * 10f, transform.position);
-				// The event fires once per part, not once per break.
-				IsMechanicActivated = true;
-				if (OnMechanicActivate != null)
-				{
-					OnMechanicActivate();
-				}
+			}
+			IsMechanicActivated = true;
+			if (OnMechanicActivate != null)
+			{
+				OnMechanicActivate();
 			}
 		}
 	}

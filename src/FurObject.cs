@@ -67,7 +67,7 @@ public class FurObject : BaseObject, IChildCollisionHandler
 		WindEffector.GetComponent<AreaEffector2D>().forceAngle = transform.rotation.eulerAngles.y;
 		WindEffector.SetActive(true);
 		// Turns the wind effector off one second after it is switched on.
-		InvokeRepeating("DeactivateWindEffector", 1, 0);
+		Invoke("DeactivateWindEffector", 1);
 		// Each frame turns the edges 0.1 degrees apart until the bottom edge reaches 12 degrees,
 		// about 120 frames from 0; ending the run stops the loop.
 		while (BottomEdge.transform.localEulerAngles.z < 12)

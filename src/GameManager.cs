@@ -60,6 +60,7 @@ public class GameManager : MonoBehaviour
     private int _currentTime;
     private Camera _gameCamera;
     private bool _isFinished;
+    private Coroutine _stopTipsRoutine;
     #endregion
 
     private ILifeService _lifeService;
@@ -181,15 +182,14 @@ public class GameManager : MonoBehaviour
         {
             if (_gameInfoServices.IsDoubleTime)
             {
-                // A repeat rate of 0 makes this fire once. The x2 callback chains the
-                // additional-time animation itself, which is why the else-if skips scheduling it a
-                // second time.
-                InvokeRepeating("InvokeDoubleTimeAnimation", 1f, 0f);
+                // This fires once. The x2 callback chains the additional-time animation itself,
+                // which is why the else-if skips scheduling it a second time.
+                Invoke("InvokeDoubleTimeAnimation", 1f);
                 invokeTime += 2f;
             }
             else if (_gameInfoServices.AdditionalTime > 0)
             {
-                InvokeRepeating("InvokeAdditionalTimeAnimation", 1f, 0f);
+                Invoke("InvokeAdditionalTimeAnimation", 1f);
                 invokeTime += 1f;
             }
             if (_gameInfoServices.AdditionalTime > 0)
@@ -327,7 +327,7 @@ public class GameManager : MonoBehaviour
 
         //check forgotten beginner
         if (ScenesManager.CurrentLevel < 4)
-            StartCoroutine(StopTipsRoutine());
+            _stopTipsRoutine = StartCoroutine(StopTipsRoutine());
     }
 
     private IEnumerator StopTipsRoutine()
@@ -368,7 +368,7 @@ public class GameManager : MonoBehaviour
 
         IsGameStarted = false;
         if (ScenesManager.CurrentLevel < 4)
-            StopCoroutine(StopTipsRoutine());
+            StopCoroutine(_stopTipsRoutine);
     }
 
     public void PauseGame(bool isPause)
@@ -480,6 +480,7 @@ public class GameManager : MonoBehaviour
     public void CalculateScore(out int stars, out float score)
     {
         float bonusesTotalKF = BonusObjects.Count() * BonusMultiplier;
+        bonusesTotalKF = bonusesTotalKF > 0 ? bonusesTotalKF : 1;
         float star3Points = MaxGameTime * 0.7f * ScoreMultiplier * bonusesTotalKF;
         float bonusesKF = BonusObjects.Where(b => b.IsMechanicActivated).Count() * BonusMultiplier;
         // When nothing is activated, the factor falls back to 1 so the score doesn't become zero

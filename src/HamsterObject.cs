@@ -80,8 +80,8 @@ public class HamsterObject : BeltConnectableObject
 		{
 			transform.localPosition = startPosition;
 			transform.eulerAngles = startRotation;
-			if (GetComponent<Collider2D>()) GetComponent<Collider2D>().enabled = true;
 		}
+		if (GetComponent<Collider2D>()) GetComponent<Collider2D>().enabled = true;
 		ObjectSoundAudioSource.Stop();
 	}
 	

@@ -51,8 +51,8 @@ public class LevelsInfo
 		ServiceLocator.Get<IGameInfoServices>().Gems += source.Count() * 2;
 		currentLevel.ActivatedBonusesIds.AddRange(source);
 		currentLevel.State = LevelStateEnum.Completed;
-		// Stars are overwritten, not maxed, so a weaker replay lowers the count.
-		currentLevel.StarsCount = stars;
+		// Stars keep the best, like the score, so a weaker replay does not lower the count.
+		currentLevel.StarsCount = Math.Max(currentLevel.StarsCount, stars);
 		if (currentLevel.Scores < score)
 		{
 			currentLevel.Scores = score;

@@ -216,9 +216,9 @@ public class PhysicConnection
 			lastChain2.transform.parent = _container.transform;
 			lastChain2.name = "LineChain" + chainCount;
 		}
-		// Closes the run: lastChain's own joint points back to the final link, keeping every joint
-		// facing the same way round.
-		ConnectChains(lastChain, lastChain2);
+		// Closes the run: lastChain's own joint points back to the final link (the first chain when
+		// the ends are too close for one), keeping every joint facing the same way round.
+		ConnectChains(lastChain, lastChain2 ?? firstChain);
 	}
 
 	private void InitializeLineRenderer(bool isEditMode, bool sortChains)

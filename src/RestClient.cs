@@ -75,6 +75,7 @@ public class RestClient
 
         // The callback runs once per request, on failure as well as on success.
         callback(response);
+        webRequest.Dispose();
     }
 
     private IEnumerator PostCorountine<TResult>(string action, RestRequest request, Action<RestResponse<TResult>> callback)
@@ -97,6 +98,7 @@ public class RestClient
         var response = GetResponse<TResult>(webRequest);
 
         callback(response);
+        webRequest.Dispose();
     }
 
     private RestResponse<TResult> GetResponse<TResult>(UnityEngine.Networking.UnityWebRequest webRequest)
@@ -108,7 +110,8 @@ public class RestClient
 
         response.IsSuccess = false;
 
-        if (webRequest.isError)
+        // An HTTP error status fails the request as a network error does.
+        if (webRequest.isError || webRequest.responseCode >= 400)
         {
             Debug.Log(webRequest.error);
         }

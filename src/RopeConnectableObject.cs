@@ -36,6 +36,7 @@ public class RopeConnectableObject : BaseObject, IConnectableObject
 
 	public void Connect(IConnectableObject connectableObject)
 	{
+		Diconnect();
 		_connectedObject = connectableObject as RopeConnectableObject;
 		// This connector sprite turns on even if the target is not a rope object.
 		if (ConnectorSprite != null)

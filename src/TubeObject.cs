@@ -22,8 +22,10 @@ public class TubeObject : BaseObject
 
     public override void Deactivate()
     {
-        // The edges are left enabled here, so only the root collider changes on deactivate.
+        // The edges give way to the root collider again.
         GetComponent<Collider2D>().enabled = true;
+        edge1.enabled = false;
+        edge2.enabled = false;
 
         base.Deactivate();
     }

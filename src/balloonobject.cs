@@ -32,9 +32,9 @@ public class BalloonObject : RopeConnectableObject
 			GetComponent<Animator>().enabled = true;
 			GetComponent<Animator>().speed = 1f;
 			GetComponent<Animator>().Play("balloon", -1, 0f);
-			// With a zero repeat rate this acts as a single call after 0.2 s, so the pop animation
-			// shows before the sprite and collider vanish.
-			InvokeRepeating("Exploded", 0.2f, 0f);
+			// A single call after 0.2 s, so the pop animation shows before the sprite and collider
+			// vanish.
+			Invoke("Exploded", 0.2f);
 			// Throws if no audio source was created in Start, since there is no null check.
 			base.ObjectSoundAudioSource.Play();
 			IsExploded = true;

@@ -102,6 +102,18 @@ public class GameSceneTests
     }
 
     [Fact]
+    public void ALevelWithoutBonusesRatesTheTimeLeft()
+    {
+        TestGame.Start("GameScene", 3);
+        Host.Execute("click ButtonOk");
+        Host.Execute("click ButtonPlay");
+        Host.Run(70f);
+        Host.Execute("contact ball goal");
+        Host.Run(1.5f);
+        Assert.Equal(1, StorageManager.Levels.Items[2].StarsCount);
+    }
+
+    [Fact]
     public void LoseByFileOrTimeThenTryAgainOrNoLives()
     {
         TestGame.Start("GameScene", 2);

@@ -62,6 +62,15 @@ public class ObjectTests
         Assert.Equal("cooler", roller.GetConnectedObjectID());
         Assert.True(AllLinks(roller, RigidbodyType2D.Static));
         Assert.Equal("balloon", Placed<RopeConnectableObject>(rope.ObjectID).GetConnectedObjectID());
+
+        // A rope end next to the balloon's connector, and a loop of three belts.
+        Host.Execute("drag " + rope.ObjectID + " 3 1.45");
+        Host.Execute("drag " + roller.ObjectID + " 6 -4");
+        Host.Execute("drag ControlConnect -6 -2");
+        Placed<CoolerObject>("cooler").Connect(roller);
+        Host.Execute("click ButtonPlay");
+        Assert.Equal(2, Placed<RopeConnectableObject>(rope.ObjectID).GetComponentsInChildren<Breakable>().Length);
+        Assert.Equal(RigidbodyType2D.Dynamic, roller.ObjectRigibody.bodyType);
     }
 
     [Fact]
@@ -80,7 +89,7 @@ public class ObjectTests
         Host.Execute("contact ball bonus");
         Assert.True(flask.IsMechanicActivated);
         Assert.All(flask.Parts, p => Assert.Equal(RigidbodyType2D.Dynamic, p.bodyType));
-        Assert.Equal(2, raised);
+        Assert.Equal(1, raised);
 
         Host.Execute("click ButtonStop");
         flask = Placed<FlaskObject>("bonus");
@@ -88,6 +97,12 @@ public class ObjectTests
         Host.Execute("click ButtonPlay");
         Host.Execute("contact ball bonus");
         Assert.True(flask.IsMechanicActivated);
+
+        // Resting on a kinematic roller leaves the flask whole and solid.
+        Level(3);
+        Host.Execute("click ButtonPlay");
+        Host.Execute("contact goal roller");
+        Assert.False(Placed<FlaskObject>("goal").GetComponent<Collider2D>().isTrigger);
     }
 
     [Fact]

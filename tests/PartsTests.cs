@@ -54,7 +54,7 @@ public class PartsTests
 
         levels = new LevelsInfo();
         levels.Load();
-        Assert.Equal((LevelStateEnum.Completed, 1, 100), (levels.Items[0].State, levels.Items[0].StarsCount, levels.Items[0].Scores));
+        Assert.Equal((LevelStateEnum.Completed, 3, 100), (levels.Items[0].State, levels.Items[0].StarsCount, levels.Items[0].Scores));
         Assert.Equal(new[] { LevelStateEnum.Completed, LevelStateEnum.Current }, levels.Items.Skip(1).Take(2).Select(l => l.State));
         levels.SetLeveleCompleted(40, 1, 1, new List<string>(), out last);
         Assert.True(last);
@@ -235,7 +235,7 @@ public class PartsTests
         {
             Advertisement.TestResult = ShowResult.Finished;
         }
-        Assert.Equal((1, 1, 1), (rewarded, closed, TestGame.Service<IGameInfoServices>().Hints));
+        Assert.Equal((1, 3, 1), (rewarded, closed, TestGame.Service<IGameInfoServices>().Hints));
     }
 
     private class Handler : MonoBehaviour, IChildCollisionHandler

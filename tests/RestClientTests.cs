@@ -83,6 +83,11 @@ public class RestClientTests : IDisposable
         Assert.Equal("POST|/api/values/L1?version=-1&q=a%20b%26c|game|application/json|application/json|{\"key\":\"L1\",\"value\":\"{\\\"x\\\":1}\",\"version\":0,\"maxVersion\":0}",
             Answer(200, "{\"key\":\"L1\",\"version\":4}"));
         Assert.Equal(4, got.Data.version);
+
+        client.Get<ApplicationDataDto>("values/L1", request, r => got = r);
+        Answer(500, "{\"key\":\"L1\"}");
+        Assert.False(got.IsSuccess);
+        Assert.Null(got.Data);
     }
 
     [Fact]

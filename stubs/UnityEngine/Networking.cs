@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient _client = new HttpClient();
 
@@ -35,6 +35,13 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
+        }
+
+        // Nothing native to release here; the handlers go with the request.
+        public void Dispose()
+        {
+            uploadHandler = null;
+            downloadHandler = null;
         }
 
         public void SetRequestHeader(string name, string value)

@@ -76,6 +76,11 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
+            // As in the engine, a repeat rate of (about) zero is refused.
+            if (repeatRate <= 0.00001f)
+            {
+                throw new System.ArgumentException("InvokeRepeating needs a repeat rate above zero");
+            }
             EngineHost.AddInvoke(this, methodName, time, repeatRate);
         }
     }
