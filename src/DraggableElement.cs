@@ -18,7 +18,7 @@ public class DraggableElement : UIDragDropItem
 
 		// The scale is copied from the prefab so the child keeps the prefab's own scale, not the
 		// one AddChild gives it.
-		GameObject drag = NGUITools.AddChild ( this.gameObject , ToolboxItemPerfab );
+		GameObject drag = NGUITools.AddChild ( gameObject , ToolboxItemPerfab );
 		drag.transform.localScale = ToolboxItemPerfab.transform.localScale;
 	}
 

@@ -28,8 +28,8 @@ public class Shadow : MonoBehaviour
 	{
 		_shadow = new GameObject();
 		_shadow.name = "SHADOW";
-		_shadow.transform.parent = base.transform;
-		_shadow.transform.position = base.transform.position + _shadowVector;
+		_shadow.transform.parent = transform;
+		_shadow.transform.position = transform.position + _shadowVector;
 		_shadow.transform.localScale = _shadowScale;
 		_shadowSprite = _shadow.AddComponent<SpriteRenderer>();
 		_parentSprite = GetComponent<SpriteRenderer>();
@@ -39,8 +39,8 @@ public class Shadow : MonoBehaviour
 		{
 			_shadowSprite.sprite = _parentSprite.sprite;
 		}
-		_shadow.transform.position = base.transform.position + _shadowVector;
-		_shadow.transform.rotation = base.transform.rotation;
+		_shadow.transform.position = transform.position + _shadowVector;
+		_shadow.transform.rotation = transform.rotation;
 		_shadow.transform.localScale = _shadowScale;
 	}
 
@@ -54,8 +54,8 @@ public class Shadow : MonoBehaviour
 		{
 			_shadowSprite.sprite = _parentSprite.sprite;
 		}
-		_shadow.transform.position = base.transform.position + _shadowVector;
-		_shadow.transform.rotation = base.transform.rotation;
+		_shadow.transform.position = transform.position + _shadowVector;
+		_shadow.transform.rotation = transform.rotation;
 		_shadow.transform.localScale = _shadowScale;
 	}
 

@@ -13,8 +13,8 @@ public class UIGridEx : UIGrid
 		{
 			// Sizes the top background from the grid: width from columns, height from rows. The
 			// 600, 50, 180 and 200 offsets are layout constants.
-			BgSpriteTop.width = (int)(cellWidth * (float)maxPerLine) - 600;
-			BgSpriteTop.height = (int)(cellHeight * (float)base.transform.childCount / (float)maxPerLine) - 600;
+			BgSpriteTop.width = (int)(cellWidth * maxPerLine) - 600;
+			BgSpriteTop.height = (int)(cellHeight * transform.childCount / maxPerLine) - 600;
 			BgSpriteTop.transform.localPosition = new Vector3(BgSpriteTop.width / 2 + 50, -BgSpriteTop.height / 2 - 180);
 			BgSpriteBottom.transform.localPosition = new Vector3(BgSpriteTop.transform.localPosition.x - 50f, -BgSpriteTop.height - 200);
 		}

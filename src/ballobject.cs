@@ -6,12 +6,12 @@ public class BallObject : BaseObject
 
 	private void OnCollisionEnter2D(Collision2D col)
 	{
-		if ((bool)(Object)base.ObjectSoundAudioSource)
+		if (ObjectSoundAudioSource)
 		{
 			// Harder hits play louder: relative speed 3 with the factor of 6 gives volume 0.5,
 			// clamped by Unity at 1.
-			base.ObjectSoundAudioSource.volume = col.relativeVelocity.magnitude / VolumeKoef;
-			base.ObjectSoundAudioSource.Play();
+			ObjectSoundAudioSource.volume = col.relativeVelocity.magnitude / VolumeKoef;
+			ObjectSoundAudioSource.Play();
 		}
 	}
 }

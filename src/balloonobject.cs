@@ -36,7 +36,7 @@ public class BalloonObject : RopeConnectableObject
 			// vanish.
 			Invoke("Exploded", 0.2f);
 			// Throws if no audio source was created in Start, since there is no null check.
-			base.ObjectSoundAudioSource.Play();
+			ObjectSoundAudioSource.Play();
 			IsExploded = true;
 		}
 	}

@@ -89,9 +89,9 @@ public class BaseObject : MonoBehaviour
 		_uiCamera = GameObject.Find("UICamera").GetComponent<Camera>();
 		FeedbackCntrol = GameObject.Find("FeedbackControl").GetComponent<FeedbackControl>();
 		// Hint objects get no sound in play mode; the editor keeps it so hints can be tested.
-		if ((bool)ObjectSound && (bool)ObjectSoundMixerGroup && (!isHintObject || GameManager.IsEditorMode))
+		if (ObjectSound && ObjectSoundMixerGroup && (!isHintObject || GameManager.IsEditorMode))
 		{
-			ObjectSoundAudioSource = base.gameObject.AddComponent<AudioSource>();
+			ObjectSoundAudioSource = gameObject.AddComponent<AudioSource>();
 			ObjectSoundAudioSource.clip = ObjectSound;
 			ObjectSoundAudioSource.outputAudioMixerGroup = ObjectSoundMixerGroup;
 			ObjectSoundAudioSource.playOnAwake = false;
@@ -117,12 +117,12 @@ public class BaseObject : MonoBehaviour
 
 	public virtual Vector3 GetRotation()
 	{
-		return base.transform.eulerAngles;
+		return transform.eulerAngles;
 	}
 
 	public virtual void SetRotation(Vector3 rotation)
 	{
-		base.transform.eulerAngles = rotation;
+		transform.eulerAngles = rotation;
 	}
 
 	/// <summary>
@@ -135,13 +135,13 @@ public class BaseObject : MonoBehaviour
 		if (!isHintObject || GameManager.IsEditorMode)
 		{
 			isActive = true;
-			startPosition = base.transform.localPosition;
-			startRotation = base.transform.eulerAngles;
-			if (!IsStatic && (bool)GetComponent<Rigidbody2D>())
+			startPosition = transform.localPosition;
+			startRotation = transform.eulerAngles;
+			if (!IsStatic && GetComponent<Rigidbody2D>())
 			{
 				GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
 			}
-			if ((bool)GetComponent<Collider2D>())
+			if (GetComponent<Collider2D>())
 			{
 				GetComponent<Collider2D>().isTrigger = false;
 			}
@@ -161,13 +161,13 @@ public class BaseObject : MonoBehaviour
 			{
 				ObjectSoundAudioSource.Stop();
 			}
-			base.transform.localPosition = startPosition;
-			base.transform.eulerAngles = startRotation;
-			if (!IsStatic && (bool)GetComponent<Rigidbody2D>())
+			transform.localPosition = startPosition;
+			transform.eulerAngles = startRotation;
+			if (!IsStatic && GetComponent<Rigidbody2D>())
 			{
 				GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
 			}
-			if ((bool)GetComponent<Collider2D>())
+			if (GetComponent<Collider2D>())
 			{
 				GetComponent<Collider2D>().isTrigger = true;
 			}
@@ -191,14 +191,13 @@ public class BaseObject : MonoBehaviour
 	private void LoadRenderers()
 	{
 		_renderers = new List<SpriteRenderer>();
-		SpriteRenderer component = GetComponent<SpriteRenderer>();
-		if (component != null)
+		SpriteRenderer ownRenderer = GetComponent<SpriteRenderer>();
+		if (ownRenderer != null)
 		{
-			_renderers.Add(component);
+			_renderers.Add(ownRenderer);
 		}
 		// GetComponentsInChildren includes the object itself, so its own renderer is listed twice.
-		SpriteRenderer[] componentsInChildren = base.gameObject.GetComponentsInChildren<SpriteRenderer>();
-		_renderers.AddRange(componentsInChildren);
+		_renderers.AddRange(gameObject.GetComponentsInChildren<SpriteRenderer>());
 	}
 
 	private void SetOutline()
@@ -230,7 +229,7 @@ public class BaseObject : MonoBehaviour
 		foreach (SpriteRenderer renderer in _renderers)
 		{
 			// Here only the exact name SHADOW is skipped, unlike the prefix check in SetOutline.
-			if (!(renderer == null) && renderer.gameObject.name != "SHADOW")
+			if (renderer != null && renderer.gameObject.name != "SHADOW")
 			{
 				renderer.color = color;
 			}
@@ -255,8 +254,8 @@ public class BaseObject : MonoBehaviour
 			yield return new WaitForSeconds(0.1f);
 			for (int j = 255; j >= 0; j -= 5)
 			{
-				Color32 color2 = new Color32(0, byte.MaxValue, 0, (byte)j);
-				SetSpriteColor(color2);
+				Color32 color = new Color32(0, byte.MaxValue, 0, (byte)j);
+				SetSpriteColor(color);
 				yield return new WaitForSeconds(0.005f);
 			}
 			i++;
@@ -280,8 +279,8 @@ public class BaseObject : MonoBehaviour
 			yield return new WaitForSeconds(0.1f);
 			for (int j = 255; j >= 0; j -= 5)
 			{
-				Color32 color2 = new Color32(byte.MaxValue, 0, 0, (byte)j);
-				SetSpriteColor(color2);
+				Color32 color = new Color32(byte.MaxValue, 0, 0, (byte)j);
+				SetSpriteColor(color);
 				yield return new WaitForSeconds(0.005f);
 			}
 			i++;
@@ -311,10 +310,10 @@ public class BaseObject : MonoBehaviour
 		{
 			if (isPressed)
 			{
-				_startDragPosition = base.transform.localPosition;
+				_startDragPosition = transform.localPosition;
 				// The offset keeps the grab point under the finger instead of snapping the
 				// object's centre to it.
-				_dragOffsetPosition = base.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0f));
+				_dragOffsetPosition = transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0f));
 				SetFeedbackControlPosition();
 			}
 		}
@@ -365,11 +364,11 @@ public class BaseObject : MonoBehaviour
 		// Flips between facing 0 and 180 around y; anything above 10 degrees counts as already
 		// flipped.
 		int y = 180;
-		if (base.transform.eulerAngles.y > 10f)
+		if (transform.eulerAngles.y > 10f)
 		{
 			y = 0;
 		}
-		TweenRotation.Begin(base.gameObject, 0.2f, Quaternion.Euler(base.transform.eulerAngles.x, y, base.transform.eulerAngles.z));
+		TweenRotation.Begin(gameObject, 0.2f, Quaternion.Euler(transform.eulerAngles.x, y, transform.eulerAngles.z));
 	}
 
 	public virtual void Update()
@@ -386,25 +385,25 @@ public class BaseObject : MonoBehaviour
 			Vector2 dragTo = Camera.main.ScreenToWorldPoint(position) + _dragOffsetPosition;
 			// Lerp at ten times deltaTime makes the object ease toward the finger rather than
 			// jump.
-			base.transform.position = Vector3.Lerp(base.transform.position, new Vector3(dragTo.x, dragTo.y, base.transform.position.z), Time.deltaTime * 10f);
+			transform.position = Vector3.Lerp(transform.position, new Vector3(dragTo.x, dragTo.y, transform.position.z), Time.deltaTime * 10f);
 			Bounds bounds = FeedbackCntrol.ScreenBounds.bounds;
 			// Each axis is clamped after the move so the collider's bounds stay inside the screen
 			// bounds; the object needs a Collider2D.
 			if (bounds.max.x < GetComponent<Collider2D>().bounds.max.x)
 			{
-				base.transform.position = new Vector3(bounds.max.x - GetComponent<Collider2D>().bounds.extents.x, base.transform.position.y, base.transform.position.z);
+				transform.position = new Vector3(bounds.max.x - GetComponent<Collider2D>().bounds.extents.x, transform.position.y, transform.position.z);
 			}
 			if (bounds.min.x > GetComponent<Collider2D>().bounds.min.x)
 			{
-				base.transform.position = new Vector3(bounds.min.x + GetComponent<Collider2D>().bounds.extents.x, base.transform.position.y, base.transform.position.z);
+				transform.position = new Vector3(bounds.min.x + GetComponent<Collider2D>().bounds.extents.x, transform.position.y, transform.position.z);
 			}
 			if (bounds.max.y < GetComponent<Collider2D>().bounds.max.y)
 			{
-				base.transform.position = new Vector3(base.transform.position.x, bounds.max.y - GetComponent<Collider2D>().bounds.extents.y, base.transform.position.z);
+				transform.position = new Vector3(transform.position.x, bounds.max.y - GetComponent<Collider2D>().bounds.extents.y, transform.position.z);
 			}
 			if (bounds.min.y > GetComponent<Collider2D>().bounds.min.y)
 			{
-				base.transform.position = new Vector3(base.transform.position.x, bounds.min.y + GetComponent<Collider2D>().bounds.extents.y, base.transform.position.z);
+				transform.position = new Vector3(transform.position.x, bounds.min.y + GetComponent<Collider2D>().bounds.extents.y, transform.position.z);
 			}
 		}
 		prevMousePos = Input.mousePosition;
@@ -420,8 +419,7 @@ public class BaseObject : MonoBehaviour
 
 	private void DisableChildrenShadow()
 	{
-		Shadow[] componentsInChildren = base.gameObject.GetComponentsInChildren<Shadow>();
-		foreach (Shadow shadow in componentsInChildren)
+		foreach (Shadow shadow in gameObject.GetComponentsInChildren<Shadow>())
 		{
 			shadow.enabled = false;
 		}
@@ -432,9 +430,7 @@ public class BaseObject : MonoBehaviour
 	/// </summary>
 	protected virtual void MakeTransparent()
 	{
-		SpriteRenderer[] componentsInChildren = base.gameObject.GetComponentsInChildren<SpriteRenderer>();
-		SpriteRenderer[] array = componentsInChildren;
-		foreach (SpriteRenderer spriteRenderer in array)
+		foreach (SpriteRenderer spriteRenderer in gameObject.GetComponentsInChildren<SpriteRenderer>())
 		{
 			spriteRenderer.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0);
 		}
@@ -442,8 +438,7 @@ public class BaseObject : MonoBehaviour
 
 	private void DisableChildrenCollider()
 	{
-		Collider2D[] componentsInChildren = base.gameObject.GetComponentsInChildren<Collider2D>();
-		foreach (Collider2D collider2D in componentsInChildren)
+		foreach (Collider2D collider2D in gameObject.GetComponentsInChildren<Collider2D>())
 		{
 			collider2D.enabled = false;
 		}
@@ -451,8 +446,7 @@ public class BaseObject : MonoBehaviour
 
 	private void DisableChildrenRigibody()
 	{
-		Rigidbody2D[] componentsInChildren = base.gameObject.GetComponentsInChildren<Rigidbody2D>();
-		foreach (Rigidbody2D rigidbody2D in componentsInChildren)
+		foreach (Rigidbody2D rigidbody2D in gameObject.GetComponentsInChildren<Rigidbody2D>())
 		{
 			rigidbody2D.bodyType = RigidbodyType2D.Static;
 		}
