@@ -13,10 +13,10 @@ public class ChildCollisonToParent : MonoBehaviour
     /// </summary>
     private void OnCollisionEnter2D(Collision2D collisionInfo)
     {
-        var parent = Parent.GetComponent<IChildCollisionHandler>();
-        if (parent != null)
+        var handler = Parent.GetComponent<IChildCollisionHandler>();
+        if (handler != null)
         {
-            parent.OnChildObjectCollisionEnter2D(collisionInfo, gameObject);
+            handler.OnChildObjectCollisionEnter2D(collisionInfo, gameObject);
         }
     }
 }

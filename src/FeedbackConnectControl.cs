@@ -44,14 +44,14 @@ public class FeedbackConnectControl : MonoBehaviour
 	public void InitSprites ( BaseObject activeObject)
 	{
 		var control = GetComponent<UI2DSprite> ();
-		var rope  = activeObject.GetComponent<RopeConnectableObject> () as RopeConnectableObject;
+		var rope  = activeObject.GetComponent<RopeConnectableObject> ();
 		_IsRopeConnection = false;
 		if ( rope )
 		{
 			control.sprite2D = rope.IsConnected ? RopeDisconnectSprite : RopeConnectSprite;
 			_IsRopeConnection = true;
 		}
-		var belt  = activeObject.GetComponent<BeltConnectableObject > () as BeltConnectableObject ;
+		var belt  = activeObject.GetComponent<BeltConnectableObject > ();
 		if ( belt )
 		{
 			control.sprite2D = belt.IsConnected ? BeltDisconnectSprite : BeltConnectSprite;
@@ -189,8 +189,7 @@ public class FeedbackConnectControl : MonoBehaviour
 	/// </summary>
 	public Vector3 LerpByDistance(Vector3 A, Vector3 B, float x)
 	{
-		Vector3 P = x * Vector3.Normalize(B - A) + A;
-		return P;
+		return x * Vector3.Normalize(B - A) + A;
 	}
 	
 	/// <summary>

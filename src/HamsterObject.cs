@@ -18,9 +18,9 @@ public class HamsterObject : BeltConnectableObject
 		if (transform.eulerAngles.y > 100)
 		{
 			var hingeJoint = HumsterWheel.GetComponent<HingeJoint2D>();
-			var tmp = hingeJoint.motor;
-			tmp.motorSpeed = -hingeJoint.motor.motorSpeed;
-			hingeJoint.motor = tmp;
+			var motor = hingeJoint.motor;
+			motor.motorSpeed = -hingeJoint.motor.motorSpeed;
+			hingeJoint.motor = motor;
 			hingeJoint.useMotor = false;
 		}
 	}
@@ -29,9 +29,9 @@ public class HamsterObject : BeltConnectableObject
 	{
 		Humster.transform.localPosition = new Vector3(Humster.transform.localPosition.x, Humster.transform.localPosition.y, -Humster.transform.localPosition.z);
 		var hingeJoint = HumsterWheel.GetComponent<HingeJoint2D>();
-		var tmp = hingeJoint.motor;
-		tmp.motorSpeed = -hingeJoint.motor.motorSpeed;
-		hingeJoint.motor = tmp;
+		var motor = hingeJoint.motor;
+		motor.motorSpeed = -hingeJoint.motor.motorSpeed;
+		hingeJoint.motor = motor;
 		hingeJoint.useMotor = false;
 		base.Turn();
 	}

@@ -74,26 +74,24 @@ public class PhysicConnection
 		}
 		if (!isEditMode)
 		{
-			GameObject[] firstLastChains = BuildHalfCircle(angle * (float)multiplier, _firstCircle.GetComponent<CircleCollider2D>().radius * _firstCircle.transform.lossyScale.x, _firstCircle.transform.position, _firstCircle.transform);
-			GameObject[] lastLastChains = BuildHalfCircle((Mathf.PI + angle) * (float)multiplier, _secondCircle.GetComponent<CircleCollider2D>().radius * _secondCircle.transform.lossyScale.y, _secondCircle.transform.position, _secondCircle.transform);
+			GameObject[] firstLastChains = BuildHalfCircle(angle * multiplier, _firstCircle.GetComponent<CircleCollider2D>().radius * _firstCircle.transform.lossyScale.x, _firstCircle.transform.position, _firstCircle.transform);
+			GameObject[] lastLastChains = BuildHalfCircle((Mathf.PI + angle) * multiplier, _secondCircle.GetComponent<CircleCollider2D>().radius * _secondCircle.transform.lossyScale.y, _secondCircle.transform.position, _secondCircle.transform);
 			BuildLine(firstLastChains[1], lastLastChains[0]);
 			BuildLine(lastLastChains[1], firstLastChains[0]);
 		}
 		else
 		{
-			GameObject[] firstLastChains2 = BuildHalfCircle(angle * (float)multiplier, _firstCircle.GetComponent<CircleCollider2D>().radius * _firstCircle.transform.lossyScale.x, _firstCircle.transform.position, _firstCircle.transform);
-			GameObject[] lastLastChains2 = BuildHalfCircle((Mathf.PI + angle) * (float)multiplier, _secondCircle.GetComponent<CircleCollider2D>().radius * _secondCircle.transform.lossyScale.y, _secondCircle.transform.position, _secondCircle.transform);
-			ConnectChains(firstLastChains2[0], lastLastChains2[1]);
-			ConnectChains(lastLastChains2[0], firstLastChains2[1]);
+			GameObject[] firstLastChains = BuildHalfCircle(angle * multiplier, _firstCircle.GetComponent<CircleCollider2D>().radius * _firstCircle.transform.lossyScale.x, _firstCircle.transform.position, _firstCircle.transform);
+			GameObject[] lastLastChains = BuildHalfCircle((Mathf.PI + angle) * multiplier, _secondCircle.GetComponent<CircleCollider2D>().radius * _secondCircle.transform.lossyScale.y, _secondCircle.transform.position, _secondCircle.transform);
+			ConnectChains(firstLastChains[0], lastLastChains[1]);
+			ConnectChains(lastLastChains[0], firstLastChains[1]);
 		}
 		InitializeLineRenderer(isEditMode, true);
 		if (!isEditMode)
 		{
-			HingeJoint2D[] hingeJoints = _container.GetComponentsInChildren<HingeJoint2D>();
-			HingeJoint2D[] array = hingeJoints;
-			foreach (HingeJoint2D hingeJoint in array)
+			foreach (HingeJoint2D hingeJoint in _container.GetComponentsInChildren<HingeJoint2D>())
 			{
-				if (!(hingeJoint.tag == "roller"))
+				if (hingeJoint.tag != "roller")
 				{
 					hingeJoint.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
 				}
@@ -143,11 +141,9 @@ public class PhysicConnection
 		}
 		if (!isEditMode)
 		{
-			HingeJoint2D[] hingeJoints = _container.GetComponentsInChildren<HingeJoint2D>();
-			HingeJoint2D[] array = hingeJoints;
-			foreach (HingeJoint2D hingeJoint2 in array)
+			foreach (HingeJoint2D hingeJoint in _container.GetComponentsInChildren<HingeJoint2D>())
 			{
-				hingeJoint2.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
+				hingeJoint.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Dynamic;
 			}
 		}
 	}
@@ -193,32 +189,32 @@ public class PhysicConnection
 	{
 		float distance = Vector2.Distance(firstChain.transform.position, lastChain.transform.position);
 		int steps = Mathf.RoundToInt(Vector2.Distance(firstChain.transform.position, lastChain.transform.position) / _distanceBeetwenChains);
-		float _throttle = distance / (float)steps;
-		GameObject lastChain2 = null;
+		float _throttle = distance / steps;
+		GameObject lastLineChain = null;
 		int chainCount = 1;
 		while (chainCount < steps)
 		{
 			chainCount++;
-			if (lastChain2 == null)
+			if (lastLineChain == null)
 			{
 				Vector2 worldPosition = Vector2.MoveTowards(firstChain.transform.position, lastChain.transform.position, _distanceBeetwenChains);
-				lastChain2 = Object.Instantiate(_chainPerfab, new Vector3(worldPosition.x, worldPosition.y, 0f), Quaternion.identity);
-				ConnectChains(lastChain2, firstChain);
+				lastLineChain = Object.Instantiate(_chainPerfab, new Vector3(worldPosition.x, worldPosition.y, 0f), Quaternion.identity);
+				ConnectChains(lastLineChain, firstChain);
 			}
 			else
 			{
-				Vector2 worldPosition2 = Vector2.MoveTowards(lastChain2.transform.position, lastChain.transform.position, _distanceBeetwenChains);
-				GameObject currentHingeJointChain = Object.Instantiate(_chainPerfab, worldPosition2, Quaternion.identity);
-				ConnectChains(currentHingeJointChain, lastChain2);
-				lastChain2 = currentHingeJointChain;
+				Vector2 worldPosition = Vector2.MoveTowards(lastLineChain.transform.position, lastChain.transform.position, _distanceBeetwenChains);
+				GameObject currentHingeJointChain = Object.Instantiate(_chainPerfab, worldPosition, Quaternion.identity);
+				ConnectChains(currentHingeJointChain, lastLineChain);
+				lastLineChain = currentHingeJointChain;
 			}
-			_chains.Add(lastChain2.transform);
-			lastChain2.transform.parent = _container.transform;
-			lastChain2.name = "LineChain" + chainCount;
+			_chains.Add(lastLineChain.transform);
+			lastLineChain.transform.parent = _container.transform;
+			lastLineChain.name = "LineChain" + chainCount;
 		}
 		// Closes the run: lastChain's own joint points back to the final link (the first chain when
 		// the ends are too close for one), keeping every joint facing the same way round.
-		ConnectChains(lastChain, lastChain2 ?? firstChain);
+		ConnectChains(lastChain, lastLineChain ?? firstChain);
 	}
 
 	private void InitializeLineRenderer(bool isEditMode, bool sortChains)
@@ -248,7 +244,7 @@ public class PhysicConnection
 		int chainNumber = 0;
 		foreach (Transform chain in _chains)
 		{
-			if ((bool)chain.GetComponent<Breakable>())
+			if (chain.GetComponent<Breakable>())
 			{
 				// The first three and last two links cannot break. With Count 10 that is indices
 				// 0, 1, 2, 8 and 9.
@@ -293,8 +289,7 @@ public class PhysicConnection
 		}
 		// Whatever follows the last break gets its own renderer. With no breaks this is the whole
 		// connection.
-		ConnectionRenderer renderer2 = new ConnectionRenderer(_container, subsetOfChains, _chainMaterial, _shadowMaterial, _width, false);
-		_renderers.Add(renderer2);
+		_renderers.Add(new ConnectionRenderer(_container, subsetOfChains, _chainMaterial, _shadowMaterial, _width, false));
 		subsetOfChains = new List<Transform>();
 	}
 
