@@ -98,8 +98,8 @@ public class DialogController : MonoBehaviour
             // game.
             ShowCommonMessage("DontHaveLives", "BUY", ItemIcon.LifeIcon, ()=> 
 		        {
-                    var d = ServiceLocator.Get<IDialogService>().Open<StoreDialog>(false, ()=> { GameManager.Instance.PauseGame(false); });
-                    d.SetCategory((int) ShopItemCategory.Lives);
+                    var storeDialog = ServiceLocator.Get<IDialogService>().Open<StoreDialog>(false, ()=> { GameManager.Instance.PauseGame(false); });
+                    storeDialog.SetCategory((int) ShopItemCategory.Lives);
 		        });
 		}
 	}

@@ -141,13 +141,13 @@ public class GameManager : MonoBehaviour
     {
         foreach (ToolboxItem item in ToolboxItems)
         {
-            var obj = NGUITools.AddChild(ScrollViewGrid.gameObject, ItemsContainerPerfab);
+            var itemContainer = NGUITools.AddChild(ScrollViewGrid.gameObject, ItemsContainerPerfab);
             
             //в редакторе , у каждого игрового предмета по одному контейнеру
             if (IsEditorMode)
             {
-                obj.GetComponentInChildren<ToolBoxItemContainer>().ToolBoxItem = item;
-                GameObject scrollViewItem = NGUITools.AddChild(obj.GetComponentInChildren<ToolBoxItemContainer>().gameObject, item.ItemPerfab);
+                itemContainer.GetComponentInChildren<ToolBoxItemContainer>().ToolBoxItem = item;
+                GameObject scrollViewItem = NGUITools.AddChild(itemContainer.GetComponentInChildren<ToolBoxItemContainer>().gameObject, item.ItemPerfab);
                 scrollViewItem.GetComponent<UI2DSprite>().depth = 10;
             }
             //в игре , каждого игргового предмета по столкьо контейнеров, сколько этого предмета в игре
@@ -155,7 +155,7 @@ public class GameManager : MonoBehaviour
             {
                 for (int i = 0; i < item.Count; i++)
                 {
-                    GameObject scrollViewItem = NGUITools.AddChild(obj.GetComponentInChildren<ToolBoxItemContainer>().gameObject, item.ItemPerfab);
+                    GameObject scrollViewItem = NGUITools.AddChild(itemContainer.GetComponentInChildren<ToolBoxItemContainer>().gameObject, item.ItemPerfab);
                     scrollViewItem.GetComponent<UI2DSprite>().depth = 10;
                 }
             }
@@ -300,8 +300,7 @@ public class GameManager : MonoBehaviour
         gameRoot.SetActive(true);
         IsGameStarted = true;
         _feedbackCntrol.Disable();
-        var bodies = GameObject.FindObjectsOfType<Rigidbody2D>();
-        foreach (Rigidbody2D body in bodies)
+        foreach (Rigidbody2D body in GameObject.FindObjectsOfType<Rigidbody2D>())
         {
             body.simulated = true;
         }
@@ -495,14 +494,14 @@ public class GameManager : MonoBehaviour
 
         stars = 1;
 
-        float test = score / star3Points;
-        if (test > 0.4)
+        float starRatio = score / star3Points;
+        if (starRatio > 0.4)
             stars = 2;
 
-        if (test > 0.7)
+        if (starRatio > 0.7)
             stars = 3;
 
-        Debug.Log(test);
+        Debug.Log(starRatio);
     }
 
     public void ShowHintObjects()

@@ -326,8 +326,8 @@ public class LevelBuilder : MonoBehaviour
             // are not saved.
             if (go.name.Contains(" "))
             {
-                var temp = go.name.Split(' ');
-                objectName = temp[0];
+                var nameParts = go.name.Split(' ');
+                objectName = nameParts[0];
             }
             var levelObject = GetObjectByName(objectName.Replace("(Clone)", string.Empty));
 
@@ -391,8 +391,8 @@ public class LevelBuilder : MonoBehaviour
             var objectName = go.name;
             if (go.name.Contains(" "))
             {
-                var temp = go.name.Split(' ');
-                objectName = temp[0];
+                var nameParts = go.name.Split(' ');
+                objectName = nameParts[0];
             }
             var levelObject = GetObjectByName(objectName.Replace("(Clone)", string.Empty));
 
@@ -547,10 +547,10 @@ public class LevelBuilder : MonoBehaviour
 
     private ToolboxItem GetToolboxItemByName(string name)
     {
-        foreach (var object_ in _gameManager.ToolboxItems)
+        foreach (var toolboxItem in _gameManager.ToolboxItems)
         {
-            if (object_.ItemPerfab.name.Equals(name, StringComparison.InvariantCultureIgnoreCase))
-                return object_;
+            if (toolboxItem.ItemPerfab.name.Equals(name, StringComparison.InvariantCultureIgnoreCase))
+                return toolboxItem;
         }
         return null;
     }

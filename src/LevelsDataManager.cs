@@ -77,10 +77,10 @@ public class LevelsDataManager : MonoBehaviour
     {
         for (int levelNumber = 0; levelNumber < 41; levelNumber++)
         {
-            LoadFromServer(levelNumber, (level, l, v, mv) =>
+            LoadFromServer(levelNumber, (levelData, loadedLevel, version, maxVersion) =>
             {
-                Debug.Log("Update Level" + l);
-                SaveLevelData(level, l);
+                Debug.Log("Update Level" + loadedLevel);
+                SaveLevelData(levelData, loadedLevel);
             });
         }
     }

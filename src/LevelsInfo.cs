@@ -43,13 +43,13 @@ public class LevelsInfo
 		}
 		// Lazy query, evaluated twice: once by Count and once by AddRange. Both run before the
 		// list changes, so they agree.
-		IEnumerable<string> source = from b in activatedBonusesIds
+		IEnumerable<string> newBonusIds = from b in activatedBonusesIds
 			where !currentLevel.ActivatedBonusesIds.Contains(b)
 			select b;
 		// Only bonuses never seen on this level pay; replaying with the same bonuses earns
 		// nothing. Three new ids give 6 gems.
-		ServiceLocator.Get<IGameInfoServices>().Gems += source.Count() * 2;
-		currentLevel.ActivatedBonusesIds.AddRange(source);
+		ServiceLocator.Get<IGameInfoServices>().Gems += newBonusIds.Count() * 2;
+		currentLevel.ActivatedBonusesIds.AddRange(newBonusIds);
 		currentLevel.State = LevelStateEnum.Completed;
 		// Stars keep the best, like the score, so a weaker replay does not lower the count.
 		currentLevel.StarsCount = Math.Max(currentLevel.StarsCount, stars);
@@ -97,18 +97,18 @@ public class LevelsInfo
 			});
 			i++;
 		}
-		LevelInfoItem obj = Items.First();
-		obj.Scores = 0;
-		obj.StarsCount = 0;
-		obj.State = LevelStateEnum.Current;
+		LevelInfoItem firstLevel = Items.First();
+		firstLevel.Scores = 0;
+		firstLevel.StarsCount = 0;
+		firstLevel.State = LevelStateEnum.Current;
 	}
 
 	public void Load()
 	{
-		if (PlayerPrefs.HasKey("LevelsInfo"))
+		if (PlayerPrefs.HasKey(constKey))
 		{
 			// Saved data replaces the list as is; the count of 40 is not enforced after loading.
-			Items = Serializer.DeserializeObject<List<LevelInfoItem>>(PlayerPrefs.GetString("LevelsInfo"));
+			Items = Serializer.DeserializeObject<List<LevelInfoItem>>(PlayerPrefs.GetString(constKey));
 		}
 		else
 		{
@@ -119,7 +119,7 @@ public class LevelsInfo
 
 	public void Save()
 	{
-		PlayerPrefs.SetString("LevelsInfo", Serializer.SerializeObject(Items));
+		PlayerPrefs.SetString(constKey, Serializer.SerializeObject(Items));
 		PlayerPrefs.Save();
 	}
 

@@ -26,8 +26,7 @@ public class ResourceLocator
         {
             // If the path doesn't load, Instantiate throws, and the exception is rethrown as
             // NotImplementedException.
-            var obj = (GameObject)MonoBehaviour.Instantiate(Resources.Load(resourcePath));
-            return obj;
+            return (GameObject)MonoBehaviour.Instantiate(Resources.Load(resourcePath));
         }
         catch (Exception e)
         {
@@ -58,10 +57,7 @@ public class ResourceLocator
             // NotImplementedException.
             var resourcePath = _container[typeof(T)];
             var resource = Resources.Load(resourcePath);
-            var obj = ((UnityEngine.GameObject)MonoBehaviour.Instantiate(resource)).GetComponent<T>();
-            
-
-            return obj;
+            return ((UnityEngine.GameObject)MonoBehaviour.Instantiate(resource)).GetComponent<T>();
         }
         catch (Exception e)
         {

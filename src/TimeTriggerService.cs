@@ -38,10 +38,7 @@ public class TimeTrigger
         TimeToAction = CalcTimeToAction(DateTime.Now);
     }
 
-    /// <summary>
-    /// Called through an object reference, object.GetType() runs instead of this method.
-    /// </summary>
-    public TimeTriggerType GetType()
+    public TimeTriggerType GetTriggerType()
     {
         return type;
     }
@@ -52,9 +49,7 @@ public class TimeTrigger
     /// </summary>
     public TimeSpan CalcTimeToAction(DateTime currentTime)
     {
-        var x = new DateTime(StartTime) + new TimeSpan(Interval) - currentTime;
-
-        return x;
+        return new DateTime(StartTime) + new TimeSpan(Interval) - currentTime;
     }
 
     public void Calculate(DateTime currentTime)

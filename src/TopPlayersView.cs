@@ -72,12 +72,12 @@ public class TopPlayersView : MonoBehaviour
     {
         CheckVisibility();
 
-        var selfCenter = gameObject.GetComponentInChildren<UIGrid>();
+        var grid = gameObject.GetComponentInChildren<UIGrid>();
         UICenterOnChild target = null;
 
         foreach (var player in topPlayers)
         {
-            var playerInfoItem = NGUITools.AddChild(selfCenter.gameObject, PlayerItemPerfab);
+            var playerInfoItem = NGUITools.AddChild(grid.gameObject, PlayerItemPerfab);
             var item = playerInfoItem.GetComponent<PlayerItem>();
             item.InfoItem = player;
 
@@ -91,7 +91,7 @@ public class TopPlayersView : MonoBehaviour
         }
 
         // The rows are laid out before Recenter, so centring uses their final positions.
-        selfCenter.Reposition();
+        grid.Reposition();
 
         if (target)
         {

@@ -14,8 +14,7 @@ public class UIManager : MonoBehaviour
 
 	private void Start()
 	{
-		// Minus one is Unity's SleepTimeout.NeverSleep, so the screen stays on while this runs.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		if (ScenesManager.GetSceneArgument<bool>("goToLevels"))
 		{
 			ShowMissionsList();
@@ -44,25 +43,25 @@ public class UIManager : MonoBehaviour
 
 	public void OpenFacebookUrl()
 	{
-		string url = "fb://www.facebook.com/examplestudio";
-		string url2 = "https://www.facebook.com/examplestudio";
+		string appUrl = "fb://www.facebook.com/examplestudio";
+		string webUrl = "https://www.facebook.com/examplestudio";
 		// timeSinceLevelLoad stays the same within one frame, so this difference is always 0 and
 		// the web link is always opened too.
-		float num = Time.timeSinceLevelLoad;
-		Application.OpenURL(url);
-		if (Time.timeSinceLevelLoad - num <= 1f)
+		float openTime = Time.timeSinceLevelLoad;
+		Application.OpenURL(appUrl);
+		if (Time.timeSinceLevelLoad - openTime <= 1f)
 		{
-			Application.OpenURL(url2);
+			Application.OpenURL(webUrl);
 		}
 	}
 
 	public void ShowMissionsList()
 	{
-		GameObject gameObject = GameObject.Find("ButtonStart");
-		if ((bool)gameObject)
+		GameObject buttonStart = GameObject.Find("ButtonStart");
+		if (buttonStart)
 		{
 			// Expects at least two UIPlayTween components on ButtonStart; fewer throws.
-			UIPlayTween[] components = gameObject.GetComponents<UIPlayTween>();
+			UIPlayTween[] components = buttonStart.GetComponents<UIPlayTween>();
 			components[0].Play(true);
 			components[1].Play(true);
 		}
