@@ -243,11 +243,11 @@ public class GameManager : MonoBehaviour
     {
         _timerAnimationText.text = text;
         _timerAnimationText.gameObject.SetActive(true);
-        Transform rect = _timerAnimationText.transform;
+        Transform label = _timerAnimationText.transform;
         var startPosition = _timerAnimationText.transform.localPosition;
         // The label slides to local Y 0, then is hidden and put back at its start position, so the
         // animation can be played again.
-        rect.DOLocalMoveY(0, 1f).OnComplete(() =>
+        label.DOLocalMoveY(0, 1f).OnComplete(() =>
         {
             _timerAnimationText.gameObject.SetActive(false);
             _timerAnimationText.transform.localPosition = startPosition;

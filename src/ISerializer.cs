@@ -7,5 +7,5 @@ public interface ISerializer
     /// <summary>
     /// The type parameter picks the result type; the input is a string such as Serialize returns.
     /// </summary>
-    T Deserialize<T>(string obj);
+    T Deserialize<T>(string serialized);
 }

@@ -10,8 +10,8 @@ public class JsonSerializer : ISerializer
         return JsonUtility.ToJson(obj);
     }
 
-    public T Deserialize<T>(string obj)
+    public T Deserialize<T>(string serialized)
     {
-        return JsonUtility.FromJson<T>(obj);
+        return JsonUtility.FromJson<T>(serialized);
     }
 }

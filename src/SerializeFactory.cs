@@ -11,11 +11,11 @@ public class SerializeFactory<TISerializer> where TISerializer : ISerializer, ne
         return serializer.Serialize(obj);
     }
 
-    public static T Deserialize<T>(string obj)
+    public static T Deserialize<T>(string serialized)
     {
         var serializer = CreateSerializer();
 
-        return serializer.Deserialize<T>(obj);
+        return serializer.Deserialize<T>(serialized);
     }
 
     private static TISerializer CreateSerializer()
